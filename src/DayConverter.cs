@@ -1,0 +1,56 @@
+using MiriDor.Calendar.Types;
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
+using System.Drawing;
+using System.Globalization;
+using System.Reflection;
+
+namespace MiriDor.Calendar
+{
+    public class DayConverter : ExpandableObjectConverter
+    {
+        /// <summary>
+        /// Strings that DateDay.TryParse rejects, and all non-strings, fall through to the base
+        /// converter, which may throw.
+        /// </summary>
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            if (value is string && DateDay.TryParse((string)value, out DateDay cache))
+            {
+                return cache;
+            }
+            return base.ConvertFrom(context, culture, value);
+        }
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+        {
+            if (destinationType == typeof(string))
+            {
+                return true;
+            }
+            // InstanceDescriptor support lets the designer serialize a DateDay as a constructor
+            // call in generated code.
+            if (destinationType == typeof(InstanceDescriptor))
+            {
+                return true;
+            }
+            return base.CanConvertTo(context, destinationType);
+        }
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType == typeof(string))
+            {
+                return value.ToString();
+            }
+            if (destinationType == typeof(InstanceDescriptor))
+            {
+                // The descriptor arguments are Day, Month and Description, so a constructor must
+                // exist whose parameter types match this lookup. Otherwise ctor is null.
+                ConstructorInfo ctor = typeof(DateDay).GetConstructor(new Type[]{typeof(Point), typeof(Point), typeof(Point)});
+                DateDay day = (DateDay)value;
+                return new InstanceDescriptor(ctor, new object[]{day.Day, day.Month, day.Description});
+            }
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using MiriDor.Calendar.Types;
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
+using System.Globalization;
+using System.Windows.Forms;
+
+namespace MiriDor.Calendar
+{
+    [Serializable]
+    public class ScheduleTimeConverter : ExpandableObjectConverter
+    {
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            // An empty string converts to null instead of a ScheduleTime.
+            if (value is string)
+            {
+                if (string.IsNullOrEmpty((string)value))
+                {
+                    return null;
+                }
+                // Accepts hh:mm or hh:mm:ss, and a third part turns ShowSeconds on.
+                string[] items = ((string)value).Split(char.Parse(":"));
+                if (items.Length < 2 || items.Length > 3)
+                {
+                    MessageBox.Show($"ошибка здесь 3 {(string)value}");
+                }
+                var sall = 0;
+                // A failed parse leaves the field at 0, and a message box is shown instead of
+                // throwing.
+                if (!int.TryParse(items[0], out int hours) && hours < 0 && hours > 23)
+                {
+                    MessageBox.Show($"ошибка здесь 4 {(string)value}");
+                }
+                if (!int.TryParse(items[1], out int minutes) && minutes < 0 && minutes > 59)
+                {
+                    MessageBox.Show($"ошибка здесь 5 {(string)value}");
+                }
+                bool t = false;
+                if (items.Length > 2)
+                {
+                    t = true;
+
+                    if (!int.TryParse(items[2], out sall) && sall < 0 && sall > 59)
+                    {
+                        MessageBox.Show($"ошибка здесь 6 {(string)value}");
+                    }
+                }
+                return new ScheduleTime() { Hours = hours, Minutes = minutes ,Seconds = sall,ShowSeconds = t};
+            }
+            return base.ConvertFrom(context, culture, value);
+        }
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType.Equals(typeof(string)))
+            {
+                try
+                {
+                    // A null value converts to null, and any exception from ToString is rethrown
+                    // as NotSupportedException.
+                    return value != default ? value.ToString() : default;
+                }
+                catch (Exception ee)
+                {
+                    throw new NotSupportedException($"Преобразование //{value}// невозможно\n{ee.Message}");
+                }
+            }
+            else
+            {
+                return base.ConvertTo(context, culture, value, destinationType);
+            }
+        }
+    }
+
+
+}
