@@ -38,4 +38,19 @@ namespace MiriDor.Calendar
         /// </summary>
         DownRight = 3
     }
+
+    /// <summary>
+    /// Задели за първия ден на седмицата; System е първият ден по културата
+    /// </summary>
+    public enum FirstDayOfWeek
+    {
+        System = 0,
+        Sunday = 1,
+        Monday = 2,
+        Tuesday = 3,
+        Wednesday = 4,
+        Thursday = 5,
+        Friday = 6,
+        Saturday = 7
+    }
 } // namespace MiriDor.Calendar

@@ -474,7 +474,7 @@ public class ExtNullDatePicker : DateTimePicker
             // Text longer than 16 characters is cut to its first 16; a null value throws here.
             if (value.Length > 16)
             {
-                emptyValue = value[..16];
+                emptyValue = value.Substring(0, 16);
             }
             else
             {

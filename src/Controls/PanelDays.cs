@@ -85,7 +85,7 @@ namespace MiriDor.Calendar.Controls
                         DefaultScheduleDay = owner.DefaultScheduleWeek[column]
                     };
                     day.Schedule = day.DefaultScheduleDay;
-                    day.TypeDay = day.Schedule.WorkTime.IsDefine() ? DayType.Working : DayType.DayOFF;
+                    day.TypeDay = day.Schedule.WorkTime.IsDefine() ? DayType.WorkDay : DayType.NoWorkDay;
                     // The date stored here is the button's date at creation. FillPanel later
                     // overwrites both copies.
                     Add(new ButtonDayKeyValuePair(id, day.Date, day));
@@ -260,7 +260,7 @@ namespace MiriDor.Calendar.Controls
                 }
                 // Priority: business trip, then vacation, then working if hours are set, else day
                 // off.
-                day.TypeDay = owner.MissionDays.Contains(dt) ? DayType.Mission : owner.WorkHoliday.Contains(dt) ? DayType.Vacation : day.LabourTime.IsDefine() ? DayType.Working : DayType.DayOFF;
+                day.TypeDay = owner.MissionDays.Contains(dt) ? DayType.MissionDay : owner.WorkHoliday.Contains(dt) ? DayType.Holiday : day.LabourTime.IsDefine() ? DayType.WorkDay : DayType.NoWorkDay;
                 string descript = string.Empty;
                 if (owner.HighDays.ContainsKey(DateDay.DateDayCode(dt)))
                 {

@@ -709,7 +709,6 @@ namespace MiriDor.Calendar.Controls
         /// </summary>
         private void FillCollections()
         {
-            selectedDays.Clear();
             missionDays.Clear();
             workHoliday.Clear();
             // Every table in the set is read, so these collections hold dates from all loaded
@@ -903,9 +902,8 @@ namespace MiriDor.Calendar.Controls
             {
                 DataRow dr = yearCalendar.NewRow();
                 dr["DateLine"] = tmpDate.ToShortDateString();
-                ScheduleDayOptions sched = default;
-                // A high day keeps the default ScheduleDayOptions. Because that is not defined, it
-                // falls to DayType 0 with zero hours.
+                ScheduleDayOptions sched = new ScheduleDayOptions();
+                // A high day keeps the zero schedule, so it falls to DayType 0 with zero hours.
                 if (HighDays.Contains(new DateDay(tmpDate)))
                 {
                     dr["HighDay"] = true;
@@ -1261,7 +1259,7 @@ namespace MiriDor.Calendar.Controls
             {
                 foreach (var b in selectedDays.Values)
                 {
-                    string Sdate = DateDay.DateDayCode(b.date);
+                    string Sdate = DateDay.DateDayCode(b.Date);
                     DayType DayType = DayType.NoWorkDay;
                     if (MissionDays.Contains(b.Date)) DayType = DayType.MissionDay;
                     if (WorkHoliday.Contains(b.Date)) DayType = DayType.Holiday;

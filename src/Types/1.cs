@@ -372,6 +372,11 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
 
     private readonly ScheduleTime workTime;
 
+    /// <summary>
+    /// A zero schedule: start, end and break at 00:00, so no work time.
+    /// </summary>
+    public ScheduleDayOptions() : this(0d, 0d, 0d) { }
+
     public ScheduleDayOptions(double[] parameters)
     {
         if (parameters.Length != 3) throw new Exception("Non Correct paremeters");
@@ -607,7 +612,7 @@ public class ScheduleExceptionDays
     /// </summary>
     public void Add(ScheduleDate date)
     {
-        Schedule.TryAdd(date.DateOA, date);
+        if (!Schedule.ContainsKey(date.DateOA)) Schedule.Add(date.DateOA, date);
     }
 
     /// <summary>
@@ -663,7 +668,7 @@ public class ScheduleExceptionDays
 
     public void AddScheduleDate(ScheduleDate schDate)
     {
-        Schedule.TryAdd(schDate.DateOA, schDate);
+        if (!Schedule.ContainsKey(schDate.DateOA)) Schedule.Add(schDate.DateOA, schDate);
     }
 
     public decimal GetLaborTime(int exceptionDay)

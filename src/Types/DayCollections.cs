@@ -180,7 +180,7 @@ namespace MiriDor.Calendar.Types
 		public bool ContainsKey(string key)
 		{
 			DateDay day = Array.Find(ToArray(), d => d != null && d.Code == key);
-			return day != null;
+			return day is not null;
 		}
 
 		public bool Contains(DateTime date)

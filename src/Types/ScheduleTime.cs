@@ -511,11 +511,11 @@ namespace MiriDor.Calendar.Types
 		public static ScheduleTime Parse(string s)
 		{
 
-			if (s.Contains(':'))
+			if (s.Contains(":"))
 			{
 				// A string containing ':' always splits into at least two parts, so the
 				// single-part branch below is never reached.
-				var arr = s.Split(char.Parse(":"), StringSplitOptions.None);
+				var arr = s.Split(new[] { char.Parse(":") }, StringSplitOptions.None);
 				switch (arr.Length)
 				{
 					// More than three parts, or a range or number failure, falls through to the
