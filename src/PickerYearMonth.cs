@@ -116,8 +116,10 @@ namespace MiriDor.Calendar
                         return;
                     default:
                         // In the year view a click on a month cell is consumed here and becomes
-                        // the new Value, so it does not drill down into the day view.
-                        if (view == (int)MonCalView.MCMV_YEAR && hit.HitArea == MonthCalendar.HitArea.Date)
+                        // the new Value, so it does not drill down into the day view. The day view
+                        // is reached only where the switch to the year view does nothing (Mono,
+                        // whose SendMessage answers 0); a click on a day there picks its month.
+                        if (view <= (int)MonCalView.MCMV_YEAR && hit.HitArea == MonthCalendar.HitArea.Date)
                         {
                             Value = hit.Time;
                             return;

@@ -263,6 +263,15 @@ namespace MiriDor.Calendar.Controls
         }
 
         /// <summary>
+        /// The arrow keys step the month in OnKeyDown, so they are input keys here and do not move
+        /// the focus to the next control.
+        /// </summary>
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData is Keys.Left or Keys.Right or Keys.Up or Keys.Down || base.IsInputKey(keyData);
+        }
+
+        /// <summary>
         /// Обрабатывает клавиши логики мигалки и событие на клавиатуре.
         /// </summary>
         /// <param name="e">The <see cref="KeyEventArgs"/> instance containing the event data.</param>
@@ -275,10 +284,10 @@ namespace MiriDor.Calendar.Controls
             switch (e.KeyCode)
             {
                 case Keys.Left:
-                    Value.Back();
+                    Value = Value.Back();
                     break;
                 case Keys.Right:
-                    Value.Next();
+                    Value = Value.Next();
                     break;
                 case Keys.Up:
                     Up();

@@ -57,7 +57,10 @@ namespace MiriDor.Calendar.Controls
         private void Picker_LostFocus(object sender, EventArgs e)
         {
             // The popup closes as soon as the picker loses focus, so clicking anywhere else
-            // dismisses it without changing the value.
+            // dismisses it without changing the value. Closing takes the focus from the picker
+            // again (Mono raises LostFocus while the window is destroyed), so the handler is
+            // detached first.
+            picker.LostFocus -= Picker_LostFocus;
             Close();
         }
 

@@ -142,6 +142,7 @@ namespace MiriDor.Calendar.Controls
             f_Start.TabIndex = 15;
             f_Start.TextAlign = HorizontalAlignment.Center;
             f_Start.Validating += TimeFiled_Validating;
+            f_Start.KeyDown += TimeField_KeyDown;
             f_End.Location = new Point(176, 6);
             f_End.Name = "f_End";
             f_End.ShowSeconds = false;
@@ -149,6 +150,7 @@ namespace MiriDor.Calendar.Controls
             f_End.TabIndex = 16;
             f_End.TextAlign = HorizontalAlignment.Center;
             f_End.Validating += TimeFiled_Validating;
+            f_End.KeyDown += TimeField_KeyDown;
             f_Stop.Location = new Point(285, 6);
             f_Stop.Name = "f_Stop";
             f_Stop.ShowSeconds = false;
@@ -156,6 +158,7 @@ namespace MiriDor.Calendar.Controls
             f_Stop.TabIndex = 17;
             f_Stop.TextAlign = HorizontalAlignment.Center;
             f_Stop.Validating += TimeFiled_Validating;
+            f_Stop.KeyDown += TimeField_KeyDown;
             panelNameHignDay.Controls.Add(buttonCancel);
             panelNameHignDay.Controls.Add(buttonSetHignDay);
             panelNameHignDay.Controls.Add(txtHignDay);
@@ -308,8 +311,7 @@ namespace MiriDor.Calendar.Controls
         }
 
         /// <summary>
-        /// Cycles focus Start to End to Stop and back on Tab or Enter. It is not attached to any
-        /// field in InitializeComponent.
+        /// Cycles focus Start to End to Stop and back on Tab or Enter.
         /// </summary>
         private void TimeField_KeyDown(object sender, KeyEventArgs e)
         {

@@ -140,7 +140,7 @@ namespace MiriDor.Calendar.Controls
         public ButtonDay ButtonOf(int id)
         {
             int index = id - 1;
-            if (!index.Between(0, buttonCollections.Count))
+            if (!index.Between(0, buttonCollections.Count - 1))
                 return null;
             return buttonCollections[index].Value;
         }
