@@ -44,11 +44,10 @@ namespace MiriDor.Calendar
             }
             if (destinationType == typeof(InstanceDescriptor))
             {
-                // The descriptor arguments are Day, Month and Description, so a constructor must
-                // exist whose parameter types match this lookup. Otherwise ctor is null.
-                ConstructorInfo ctor = typeof(DateDay).GetConstructor(new Type[]{typeof(Point), typeof(Point), typeof(Point)});
+                // The descriptor calls the constructor taking day, month and description.
+                ConstructorInfo ctor = typeof(DateDay).GetConstructor(new Type[]{typeof(int), typeof(int), typeof(string)});
                 DateDay day = (DateDay)value;
-                return new InstanceDescriptor(ctor, new object[]{day.Day, day.Month, day.Description});
+                return new InstanceDescriptor(ctor, new object[]{day.Day, (int)day.Month, day.Description});
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }

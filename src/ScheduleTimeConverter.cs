@@ -10,6 +10,10 @@ namespace MiriDor.Calendar
     [Serializable]
     public class ScheduleTimeConverter : ExpandableObjectConverter
     {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             // An empty string converts to null instead of a ScheduleTime.

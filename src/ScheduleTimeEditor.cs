@@ -38,6 +38,8 @@ namespace MiriDor.Calendar {
 			// it.
 			iWFES = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 			var cValue = (ScheduleTime)value;
+			// The field edits the value in place, so a copy is kept for Escape to restore.
+			CurrentValue = new ScheduleTime(cValue);
 			LSelector = new TimeField(cValue) {
                 Location = new Point(0, 0), 
                 Selection = TimePart.Hours, 
@@ -45,6 +47,7 @@ namespace MiriDor.Calendar {
                 Value = cValue, 
                 Tag = 0
 			};
+			LSelector.KeyDown += Selector_KeyDown;
 			LSelector.Invalidate();
 			LSelector.Size = LSelector.PreferredSize;
 			LSelector.BringToFront();
@@ -64,8 +67,7 @@ namespace MiriDor.Calendar {
         #region EventsLocalSelector
 
         /// <summary>
-        /// Escape restores CurrentValue after closing; nothing in this file assigns CurrentValue or
-        /// subscribes this handler.
+        /// Tab and Enter close the drop-down; Escape closes it and restores CurrentValue.
         /// </summary>
         private void Selector_KeyDown(object sender, KeyEventArgs e) {
 			switch(e.KeyCode) {

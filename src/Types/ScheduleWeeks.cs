@@ -62,11 +62,11 @@ namespace MiriDor.Calendar.Types
 		}
 
 		/// <summary>
-		/// The weeks array is never created on this path, so the first property setter throws
-		/// NullReferenceException during deserialization.
+		/// Инициализирует ScheduleWeeks от сериализираните дни на седмицата
 		/// </summary>
 		protected ScheduleWeeks(SerializationInfo info, StreamingContext context)
 		{
+			weeks = new ScheduleDayOptions[7];
 			Monday = (ScheduleDayOptions)info.GetValue("Monday", typeof(ScheduleDayOptions));
 			Tuesday = (ScheduleDayOptions)info.GetValue("Tuesday", typeof(ScheduleDayOptions));
 			Wednesday = (ScheduleDayOptions)info.GetValue("Wednesday", typeof(ScheduleDayOptions));
