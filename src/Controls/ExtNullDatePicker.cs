@@ -464,6 +464,41 @@ public class ExtNullDatePicker : DateTimePicker
 
     #region Draw string in the area
 
+    /// <summary>
+    /// The base paints the native picker first; its text area is then painted over with
+    /// FormatedValue, so an empty picker shows EmptyValue, with the border in borderColor and the
+    /// drop-down button in the visualButton state. The button takes the rightmost 32 pixels, as in
+    /// the mouse handlers. With ShowUpDown the up-down stays; its window, where the platform names
+    /// one (not under Mono), is painted by UpDownRenderer.
+    /// </summary>
+    protected override void WndProc(ref Message m)
+    {
+        base.WndProc(ref m);
+        if (m.Msg != WM_PAINT) return;
+        if (ShowUpDown && updownRenderer is null)
+        {
+            DATETIMEPICKERINFO info = new() { cbSize = Marshal.SizeOf(typeof(DATETIMEPICKERINFO)) };
+            _ = SendMessage(Handle, DTM_GETDATETIMEPICKERINFO, IntPtr.Zero, ref info);
+            if (info.hwndUD != IntPtr.Zero)
+                updownRenderer = new UpDownRenderer(info.hwndUD) { ButtonColor = SystemColors.Control, ArrowColor = ForeColor };
+        }
+        using Graphics g = CreateGraphics();
+        Rectangle textArea = new(1, 1, Width - 34, Height - 2);
+        using (SolidBrush back = new(BackColor)) g.FillRectangle(back, textArea);
+        using (SolidBrush fore = new(Enabled ? ForeColor : SystemColors.GrayText)) g.DrawString(FormatedValue, Font, fore, textArea, sFormat);
+        if (!ShowUpDown)
+        {
+            Rectangle button = new(Width - 32, 1, 31, Height - 2);
+            new VisualStyles.VisualStyleRenderer(Enabled ? visualButton : VisualStyles.VisualStyleElement.Button.PushButton.Disabled).DrawBackground(g, button);
+            Point middle = new(button.Left + button.Width / 2, button.Top + button.Height / 2);
+            g.FillPolygon(Enabled ? SystemBrushes.ControlText : SystemBrushes.GrayText, new[] {
+                new Point(middle.X - 4, middle.Y - 2),
+                new Point(middle.X + 4, middle.Y - 2),
+                new Point(middle.X, middle.Y + 3)});
+        }
+        ControlPaint.DrawBorder(g, ClientRectangle, borderColor, ButtonBorderStyle.Solid);
+    }
+
     [Category("Behavior"), DefaultValue("..."), RefreshProperties(RefreshProperties.All), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
     public string EmptyValue
     {
