@@ -17,6 +17,13 @@ namespace MiriDor.Calendar.Controls
         #region Initialized  --------------------------------------
         public void ShowDialog(int id, string name, string calendarData)
         {
+            // The lists are emptied and the handle created before the data can arrive, because the
+            // fills below go through Invoke and add to these lists.
+            Clear();
+            // The exceptions tab starts hidden; FillExceptions adds it back only when
+            // CountExceptionDays is above zero.
+            tabControl1.TabPages.Remove(tabPageExceptions);
+            _ = Handle;
             CalendarData = new(id, name, calendarData);
             lblID.Text = id.ToString();
 
@@ -30,10 +37,6 @@ namespace MiriDor.Calendar.Controls
             else CalendarData.InitializedExceptDays += Calendar_InitializedExceptDays;
 
             txtName.Text = name;
-            Clear();
-            // The exceptions tab starts hidden; FillExceptions adds it back only when
-            // CountExceptionDays is above zero.
-            tabControl1.TabPages.Remove(tabPageExceptions);
 
             base.ShowDialog();
         }
