@@ -1,0 +1,118 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using MiriDor.Calendar.Controls;
+using MiriDor.Calendar.Types;
+using Xunit;
+
+namespace MiriDor.Calendar.Tests;
+
+public class DesignerTests
+{
+    [Fact]
+    public void WeekRowsFollowPropertyOrder()
+    {
+        var week = new ScheduleWeeks();
+        var names = TypeDescriptor.GetConverter(week).GetProperties(week).Cast<PropertyDescriptor>().Select(p => p.Name).ToArray();
+        Assert.Equal(new[] { "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Satuday", "Sunday" }, names);
+        Assert.Equal("<Расписание недели...>", TypeDescriptor.GetConverter(week).ConvertToString(week));
+        var day = week.Monday;
+        var dayRows = TypeDescriptor.GetConverter(day).GetProperties(day).Cast<PropertyDescriptor>().Select(p => p.Name).ToArray();
+        Assert.Equal(new[] { "StartWork", "EndWork", "StopOver", "LabourTime", "TotalHours", "IsCorrect", "IsDefine" }, dayRows);
+    }
+
+    [Fact]
+    public void ScheduleTextIsReadBack()
+    {
+        var timeConverter = TypeDescriptor.GetConverter(typeof(ScheduleTime));
+        Assert.True(timeConverter.CanConvertFrom(typeof(string)));
+        Assert.Equal(new TimeSpan(10, 0, 0), ((ScheduleTime)timeConverter.ConvertFromString("10:00")).Time);
+        var dayConverter = TypeDescriptor.GetConverter(typeof(ScheduleDayOptions));
+        var day = (ScheduleDayOptions)dayConverter.ConvertFrom("8:17:1");
+        Assert.Equal(8, day.TotalHours);
+        Assert.Throws<ArgumentException>(() => dayConverter.ConvertFrom("17:8:0"));
+        Assert.Throws<ArgumentException>(() => dayConverter.ConvertFrom("8:17"));
+    }
+
+    [Fact]
+    public void DayCollectionAndMonthRoundTrip()
+    {
+        var converter = TypeDescriptor.GetConverter(typeof(DayCollections));
+        Assert.IsType<DayCollectionConverter>(converter);
+        var days = new DayCollections(true);
+        string text = converter.ConvertToString(days);
+        Assert.StartsWith("1.1.Новый год;2.1.Новый год;", text);
+        var back = (DayCollections)converter.ConvertFromString(text);
+        Assert.Equal(days.Select(d => d.Code + d.Description), back.Select(d => d.Code + d.Description));
+
+        var monthConverter = TypeDescriptor.GetConverter(typeof(MonthDate));
+        Assert.IsType<MonthConverter>(monthConverter);
+        var month = new MonthDate(2026, 12);
+        Assert.Equal(month, monthConverter.ConvertFromString(monthConverter.ConvertToString(month)));
+    }
+
+    [Fact]
+    public void DayDescriptorCreatesAnEqualDay()
+    {
+        var day = new DateDay(9, 5, "День победы");
+        var converter = TypeDescriptor.GetConverter(day);
+        Assert.True(converter.CanConvertTo(typeof(InstanceDescriptor)));
+        var descriptor = (InstanceDescriptor)converter.ConvertTo(day, typeof(InstanceDescriptor));
+        var copy = (DateDay)descriptor.Invoke();
+        Assert.Equal((9, Months.May, "День победы"), (copy.Day, copy.Month, copy.Description));
+        Assert.Equal(day, converter.ConvertFromString("9.5.День победы"));
+    }
+
+    [Fact]
+    public void ValueTypesSurviveBinarySerialization()
+    {
+        var week = new ScheduleWeeks { Monday = new ScheduleDayOptions(10, 19, 1) };
+        var weekCopy = RoundTrip(week);
+        Assert.Equal(8, weekCopy.Monday.TotalHours);
+        Assert.Equal(7, weekCopy[5].TotalHours);
+        Assert.False(weekCopy.Sunday.IsDefine);
+        Assert.Equal(8.25, RoundTrip(new ScheduleDayOptions(9, 18, .75)).TotalHours);
+        var day = RoundTrip(new DateDay(23, 2, "День защитника"));
+        Assert.Equal(("23.2", "День защитника"), (day.Code, day.Description));
+    }
+
+    private static T RoundTrip<T>(T value)
+    {
+        var formatter = new BinaryFormatter();
+        using var stream = new MemoryStream();
+        formatter.Serialize(stream, value);
+        stream.Position = 0;
+        return (T)formatter.Deserialize(stream);
+    }
+
+    [Theory]
+    [InlineData(Keys.Escape, 9)]
+    [InlineData(Keys.Enter, 10)]
+    public void TimeEditorClosesOnKeysAndEscapeRestores(Keys key, int hours)
+    {
+        var service = new EditorService(field =>
+        {
+            field.UpButton();
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(field, new object[] { new KeyEventArgs(key) });
+        });
+        var result = (ScheduleTime)new ScheduleTimeEditor().EditValue(null, service, new ScheduleTime(9, 0, 0));
+        Assert.Equal(hours, result.Hours);
+        Assert.Equal(1, service.Closed);
+    }
+
+    private sealed class EditorService(Action<TimeField> edit) : IWindowsFormsEditorService, IServiceProvider
+    {
+        public int Closed;
+        public object GetService(Type serviceType) => this;
+        public void CloseDropDown() => Closed++;
+        public void DropDownControl(Control control) => edit((TimeField)control);
+        public DialogResult ShowDialog(Form dialog) => DialogResult.Cancel;
+    }
+}
