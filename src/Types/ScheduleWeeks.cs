@@ -62,7 +62,7 @@ namespace MiriDor.Calendar.Types
 		}
 
 		/// <summary>
-		/// Инициализирует ScheduleWeeks от сериализираните дни на седмицата
+		/// Восстанавливает ScheduleWeeks из сериализованных дней недели
 		/// </summary>
 		protected ScheduleWeeks(SerializationInfo info, StreamingContext context)
 		{
