@@ -263,12 +263,12 @@ namespace MiriDor.Calendar.Controls
         }
 
         /// <summary>
-        /// The arrow keys step the month in OnKeyDown, so they are input keys here and do not move
+        /// Left and Right step the month in OnKeyDown, so they are input keys here and do not move
         /// the focus to the next control.
         /// </summary>
         protected override bool IsInputKey(Keys keyData)
         {
-            return keyData is Keys.Left or Keys.Right or Keys.Up or Keys.Down || base.IsInputKey(keyData);
+            return keyData is Keys.Left or Keys.Right || base.IsInputKey(keyData);
         }
 
         /// <summary>
