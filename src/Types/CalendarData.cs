@@ -401,13 +401,15 @@ namespace MiriDor.Calendar.Types {
 				} else {
                     DateTime end = default;
                     foreach (var range in day.Schedule) {
-						if(remDuration <= range.LaborTime) {
-                            // Adds remaining hours straight to the clock, so breaks between ranges
-                            // are not skipped.
-                            end = baseDate.AddHours((double)remDuration);
+                        // Work in a range runs from its start, or from baseDate when that is
+                        // later, so the breaks between ranges are skipped.
+                        DateTime from = baseDate.Date.Add(range.Start.Time) > baseDate ? baseDate.Date.Add(range.Start.Time) : baseDate;
+                        decimal available = Math.Max(0m, (decimal)(baseDate.Date.Add(range.End.Time) - from).TotalHours);
+						if(remDuration <= available) {
+                            end = from.AddHours((double)remDuration);
 							break;
 						}
-						remDuration -= range.LaborTime;
+						remDuration -= available;
 					}
 					return end;
 				}

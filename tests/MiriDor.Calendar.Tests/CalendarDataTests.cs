@@ -76,12 +76,14 @@ public class CalendarDataTests
         ScheduleTaskRange task = data.TargetDates(4m, start);
         Assert.Equal(new DateTime(2026, 12, 7, 9, 0, 0), task.Start);
         Assert.Equal(new DateTime(2026, 12, 7, 13, 0, 0), task.End);
+        Assert.Equal(new DateTime(2026, 12, 7, 18, 0, 0), data.TargetDates(8m, start).End);
         Assert.Equal(new DateTime(2026, 12, 8, 13, 0, 0), data.TargetDates(12m, start).End);
+        Assert.Equal(new DateTime(2026, 12, 7, 16, 0, 0), data.TargetDates(3m, new DateTime(2026, 12, 7, 12, 0, 0)).End);
         Assert.Equal(task.Start, data.TargetDates(0m, start).End);
         // A duration longer than the rest of the year is carried into the next years.
         // 32 hours are left in 2026 and 2088 in 2027, so 80 hours fall in January 2028.
         ScheduleTaskRange longTask = Parse(Calendar).TargetDates(2200m, new DateTime(2026, 12, 28, 9, 0, 0));
-        Assert.Equal(new DateTime(2028, 1, 14, 13, 0, 0), longTask.End);
+        Assert.Equal(new DateTime(2028, 1, 14, 18, 0, 0), longTask.End);
     }
 
     [Fact]
