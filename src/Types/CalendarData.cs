@@ -403,7 +403,8 @@ namespace MiriDor.Calendar.Types {
                     foreach (var range in day.Schedule) {
                         // Work in a range runs from its start, or from baseDate when that is
                         // later, so the breaks between ranges are skipped.
-                        DateTime from = baseDate.Date.Add(range.Start.Time) > baseDate ? baseDate.Date.Add(range.Start.Time) : baseDate;
+                        DateTime rangeStart = baseDate.Date.Add(range.Start.Time);
+                        DateTime from = rangeStart > baseDate ? rangeStart : baseDate;
                         decimal available = Math.Max(0m, (decimal)(baseDate.Date.Add(range.End.Time) - from).TotalHours);
 						if(remDuration <= available) {
                             end = from.AddHours((double)remDuration);
