@@ -26,9 +26,7 @@ namespace MiriDor.Calendar
         }
         public int GetHashCode(ScheduleTime obj)
         {
-            // The hash uses the whole object while Equals uses only Time, so hash lookups are
-            // consistent only if ScheduleTime's own hash agrees with Time equality.
-            return obj.GetHashCode();
+            return obj.Time.GetHashCode();
         }
     }
 }

@@ -185,11 +185,7 @@ public class WorkPeriodStat
         }
     }
 
-    /// <summary>
-    /// Equals compares hashes, and GetHashCode is the reference-based base hash, so Equals holds
-    /// only for the same instance while == compares every figure.
-    /// </summary>
-    public override bool Equals(object obj) { return obj is WorkPeriodStat stat && GetHashCode() == obj.GetHashCode(); }
+    public override bool Equals(object obj) { return obj is WorkPeriodStat stat && this == stat; }
 
     public static bool operator ==(WorkPeriodStat left, WorkPeriodStat right)
     {
@@ -212,7 +208,7 @@ public class WorkPeriodStat
 
     public static bool operator !=(WorkPeriodStat left, WorkPeriodStat right) { return !(left == right); }
 
-    public override int GetHashCode() { return base.GetHashCode(); }
+    public override int GetHashCode() { return PlaneWorkHoursInMonth.GetHashCode() ^ WorkHoursInMonth.GetHashCode(); }
 }
 
 public class ScheduleDate : IEnumerable<ScheduleTimeRange>
@@ -370,7 +366,7 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
     private ScheduleTime end;
     private ScheduleTime over;
 
-    private readonly ScheduleTime workTime;
+    private ScheduleTime workTime;
 
     /// <summary>
     /// A zero schedule: start, end and break at 00:00, so no work time.
@@ -473,38 +469,31 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
     [RefreshProperties(RefreshProperties.All)]
     public readonly bool IsDefine => WorkTime.IsDefine();
 
-    /// <summary>
-    /// The time is added first and SetWorkTime runs after it, so the derived work time sees the new
-    /// value. The overload taking a TimeSpan does not recompute, so callers of that one get a stale
-    /// WorkTime until a setter or this overload runs.
-    /// </summary>
-    public readonly void AddTime(ScheduleParam param, int hours, int minutes, int seconds)
+    public void AddTime(ScheduleParam param, int hours, int minutes, int seconds)
     {
         AddTime(param, new TimeSpan(hours, minutes, seconds));
-        SetWorkTime();
     }
 
-    private readonly void SetWorkTime()
+    private void SetWorkTime()
     {
-        // Runs inside a readonly member, so the assignment goes through the ScheduleTime reference
-        // in workTime; a value-type ScheduleTime would make this write land on a copy, leaving
-        // TotalHours unchanged after a setter.
-        workTime.Time = end.ToTimeSpan() - over.ToTimeSpan() - start.ToTimeSpan();
+        // A new object, so a copy of this struct keeps its own work time.
+        workTime = new ScheduleTime(end.ToTimeSpan() - over.ToTimeSpan() - start.ToTimeSpan());
     }
 
     /// <summary>
-    /// Adds the span to one of the three settings in place; any other ScheduleParam value changes
-    /// nothing.
+    /// Adds the span to one of the three settings and recomputes the work time; any other
+    /// ScheduleParam value changes nothing.
     /// </summary>
-    public readonly void AddTime(ScheduleParam param, TimeSpan time)
+    public void AddTime(ScheduleParam param, TimeSpan time)
     {
         switch (param)
         {
-            case ScheduleParam.StartWork: start.AddTime(time); break;
-            case ScheduleParam.EndWork: end.AddTime(time); break;
-            case ScheduleParam.StopOver: over.AddTime(time); break;
+            case ScheduleParam.StartWork: start = start.AddTime(time); break;
+            case ScheduleParam.EndWork: end = end.AddTime(time); break;
+            case ScheduleParam.StopOver: over = over.AddTime(time); break;
             default: return;
         }
+        SetWorkTime();
     }
 
     /// <summary>

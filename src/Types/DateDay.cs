@@ -139,9 +139,8 @@ namespace MiriDor.Calendar.Types {
 				return false;
 			}
 
-			// Only the third dot segment is used as the name, so a name containing dots is cut
-			// short.
-			string[] strs = str.Split(".".ToCharArray());
+			// The name is all that follows the second dot, dots included.
+			string[] strs = str.Split(".".ToCharArray(), 3);
 			if(strs.Length < 2) {
 				return false;
 			}
@@ -155,9 +154,7 @@ namespace MiriDor.Calendar.Types {
 			if(strs.Length > 2) {
 				text = strs[2].ToString();
 			}
-			// Month 0 passes this check, and DaysInMonth then throws instead of this returning
-			// false.
-			if(num2 < 0 || num2 > 12) {
+			if(num2 < 1 || num2 > 12) {
 				return false;
 			}
 
@@ -267,9 +264,8 @@ namespace MiriDor.Calendar.Types {
 		/// сравнивает равенство 2-х структур <seealso cref="DateDay"/>
 		/// </summary>
 		public static bool operator ==(DateDay left, DateDay right) {
-			// Two null operands compare unequal here, unlike DayComparer.Equals.
 			if (left is null || right is null) {
-				return false;
+				return left is null && right is null;
 			}
 			return left.Code == right.Code;
 		}
@@ -277,12 +273,11 @@ namespace MiriDor.Calendar.Types {
 			return !(left == right);
 		}
 		public static bool operator <(DateDay left, DateDay right) {
-			// Compares month and day separately; for example 5.1 is not less than 3.2, so this
-			// ordering is not the one CompareTo uses.
-			return left != null && right != null && left.Month <= right.Month && left.Day < right.Day;
+			// The same ordering as CompareTo: by month, then by day.
+			return left is not null && right is not null && DayComparer.Compare(left, right) < 0;
 		}
 		public static bool operator >(DateDay left, DateDay right) {
-			return left != null && right != null && left.Month >= right.Month && left.Day > right.Day;
+			return left is not null && right is not null && DayComparer.Compare(left, right) > 0;
 		}
 
 		#region БИБЛИОТЕЧНЫЕ СВОЙСТВА
@@ -307,7 +302,7 @@ namespace MiriDor.Calendar.Types {
 				// Validating fires only for values that fit the current day; others are dropped
 				// without notice.
 				if(Correct(this.Day, (int)value)) {
-					DayCancelEventArgs e = new DayCancelEventArgs(this);
+					DayCancelEventArgs e = new DayCancelEventArgs(this.Day, (int)value);
 					OnValidating(e);
 					if(e.Cancel) {
 						return;
@@ -337,7 +332,7 @@ namespace MiriDor.Calendar.Types {
 				// actually differs.
 				bool bValidated = _Day != value;
 				if(Correct(value, (int)Month)) {
-					DayCancelEventArgs e = new DayCancelEventArgs(this);
+					DayCancelEventArgs e = new DayCancelEventArgs(value, (int)Month);
 					OnValidating(e);
 					if(e.Cancel) {
 						return;

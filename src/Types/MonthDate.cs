@@ -122,11 +122,9 @@ namespace MiriDor.Calendar.Types
 			}
 			set
 			{
-				// Setting 0 goes through SetValue(0, 0), which rejects month 0, so the value is
-				// left as it was.
 				if (value == 0)
 				{
-					SetValue(0,0);
+					Clear();
 				}
 				else if (value >= 1 && value <= 12)
 				{
@@ -153,7 +151,7 @@ namespace MiriDor.Calendar.Types
 			{
 				if (value == 0)
 				{
-					SetValue(0, 0);
+					Clear();
 				}
 				else if (value >= 1753 && value <= 9999)
 				{

@@ -261,10 +261,6 @@ namespace MiriDor.Calendar.Types
 					Seconds = 0;
 					break;
 			}
-			
-			// The setters above already raised PropertyChanged, so a reset part raises the event
-			// twice.
-			OnPropertyChanged(new PropertyChangedEventArgs(part.ToString()));
 		}
 
 		/// <summary>
@@ -367,58 +363,28 @@ namespace MiriDor.Calendar.Types
 		[Description("interval Required. String expression that is the interval of time you want to add.number Required. Numeric expression that is the number of intervals you want to add.It can be positive (to get dates in the future) or negative (to get dates in the past).")]
 		public void AddTime(string interval, int number)
 		{
-			//Variables
-			int tHours = this.Hours, tMinutes = this.Minutes, tSeconds = this.Seconds;
+			TimeSpan step;
 			switch (interval)
 			{
 				case ("h"):  //Hours				
 				case ("H"):  //Hours				
-					tHours += number;
-					// Hours wrap by one step only: 22 plus 5 gives 0 rather than 3, and anything
-					// below 0 gives 23.
-					this.Hours = tHours < 0 ? 23 : (tHours > 23 ? 0 : tHours);
+					step = TimeSpan.FromHours(number);
 					break;
 				case ("m"):  //Minutes				
 				case ("M"):  //Minutes
-
-					// Carry is a single step as well: 50 minutes plus 20 sets 0 minutes and one
-					// extra hour, not 10 minutes.
-					tMinutes += number;
-					if (tMinutes < 0)
-					{
-						this.Minutes = 59;
-						// Borrowing recurses into the hour case, so 00:00 minus one minute becomes
-						// 23:59.
-						this.AddTime("h", -1);
-					}
-					else if (tMinutes > 59)
-					{
-						this.Minutes = 0;
-						this.AddTime("h", 1);
-					}
-					else
-						this.Minutes = tMinutes;
+					step = TimeSpan.FromMinutes(number);
 					break;
 				case ("s"):  //Seconds				
 				case ("S"):  //Seconds
-
-					tSeconds += number;
-					if (tSeconds < 0)
-					{
-						this.Seconds = 59;
-						// Borrowing cascades from seconds to minutes to hours, so 00:00:00 minus
-						// one second becomes 23:59:59.
-						this.AddTime("m", -1);
-					}
-					else if (tSeconds > 59)
-					{
-						this.Seconds = 0;
-						this.AddTime("m", 1);
-					}
-					else
-						this.Seconds = tSeconds;
+					step = TimeSpan.FromSeconds(number);
 					break;
+				default:
+					return;
 			}
+			// The whole number is added and the sum wraps at midnight either way: 22:00 plus 5 hours
+			// gives 03:00, 00:00 minus one minute 23:59.
+			Time = new TimeSpan(((Time.Ticks + step.Ticks) % TimeSpan.TicksPerDay + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
+			OnPropertyChanged(new PropertyChangedEventArgs(nameof(Time)));
 		}
 		
 
@@ -443,9 +409,7 @@ namespace MiriDor.Calendar.Types
 
         public override bool Equals(object obj)
         {
-            // This falls back to reference equality, while == uses value equality, so the two can
-            // disagree for equal times.
-            return base.Equals(obj);
+            return Equals(obj as ScheduleTime);
         }
 
 		public static bool operator ==(ScheduleTime obj1, ScheduleTime obj2)
@@ -491,10 +455,8 @@ namespace MiriDor.Calendar.Types
 		public static ScheduleTime operator + (ScheduleTime left, ScheduleTime right)
 		{
 			long ticks = left.Time.Ticks + right.Time.Ticks;
-			// Changes and returns the left operand itself rather than a new object, so a + b also
-			// alters a; the result wraps past 24 hours.
-			left.Time = new TimeSpan(ticks);
-			return left;
+			// The result wraps past 24 hours.
+			return new ScheduleTime { Time = new TimeSpan(ticks) };
 		}
 
 		public static ScheduleTime operator -(ScheduleTime left, ScheduleTime right)
@@ -502,9 +464,7 @@ namespace MiriDor.Calendar.Types
 			long ticks = left.Time.Ticks - right.Time.Ticks;
 			// The difference is taken as an absolute value: 09:00 minus 18:00 gives 09:00.
 			ticks = ticks < 0 ? Math.Abs(ticks) : ticks;
-			// The left operand is changed in place here too.
-			left.Time = new TimeSpan(ticks);
-			return left;
+			return new ScheduleTime { Time = new TimeSpan(ticks) };
 		}
 		
 		[Description("For Parse \"09:18:20\"")]
@@ -654,9 +614,8 @@ namespace MiriDor.Calendar.Types
 
         public override int GetHashCode()
         {
-            // The hash comes from the text form, so it depends on ShowSeconds, while Equals does
-            // not.
-            return this.ToString().GetHashCode();
+            // Like Equals, the hash ignores ShowSeconds.
+            return this.Time.GetHashCode();
         }
     }
 }

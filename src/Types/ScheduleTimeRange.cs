@@ -16,9 +16,9 @@ namespace MiriDor.Calendar.Types
 			}
 			
 
-			this.Start = start;
-			this.End = end;
-			// This changes the caller's objects, not copies, and clears their seconds.
+			// Copies, so the seconds are cleared on these and not on the caller's objects.
+			this.Start = new ScheduleTime(start);
+			this.End = new ScheduleTime(end);
 			this.Start.ShowSeconds = false;
 			this.End.ShowSeconds = false;
 		}

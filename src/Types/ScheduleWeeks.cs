@@ -370,12 +370,8 @@ namespace MiriDor.Calendar.Types
 		
 		public override string ToString()
 		{
-			// Days are joined by a carriage return, in Monday to Friday, Sunday, Saturday order,
-			// so Parse, which expects comma-separated days starting with Sunday, cannot read this
-			// output back.
-			return string.Join(Convert.ToChar(13).ToString(),
-				$"{Monday}", $"{Tuesday}", $"{Wednesday}", $"{Thursday}",  
-				                  $"{Friday}", $"{Sunday}", $"{Satuday}");
+			// Comma-separated days starting with Sunday, as Parse reads them.
+			return string.Join(",", weeks);
 		}
 
 		#region IEnumerable Members

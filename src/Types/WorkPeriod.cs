@@ -114,9 +114,6 @@ namespace MiriDor.Calendar.Types
 				{
 					throw new ArgumentException("Часы должны быть в диапазоне от 1752 до 9999");
 				}
-
-				// This raises PeriodChanged again on every set, so a single change notifies twice.
-				OnPeriodChanged(new PropertyChangedEventArgs("Year")); 
 			}
 		}
 		public int Month
@@ -173,9 +170,7 @@ namespace MiriDor.Calendar.Types
 		{
 			get
 			{
-				// Years up to 2010 are treated as empty here, although the setters accept from
-				// 1752.
-				if (_Year <= 2010 || _Month <= 0)
+				if (_Year <= 0 || _Month <= 0)
 				{
 					return new MonthDate();
 				}

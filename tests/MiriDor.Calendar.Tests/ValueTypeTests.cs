@@ -22,9 +22,11 @@ public class ScheduleTimeTests
         Assert.Equal(new TimeSpan(0, 45, 0), ScheduleTime.Parse((0.75).ToString(CultureInfo.CurrentCulture)).Time);
         Assert.True(ScheduleTime.Parse("08:00") < ScheduleTime.Parse("09:00"));
         Assert.True(ScheduleTime.Parse("08:00") == new ScheduleTime(8, 0, 0));
-        // Subtraction gives the absolute difference and changes the left operand.
+        // Subtraction gives the absolute difference; neither operator changes its operands.
         var left = new ScheduleTime(9, 0, 0);
         Assert.Equal(new TimeSpan(9, 0, 0), (left - new ScheduleTime(18, 0, 0)).Time);
+        Assert.Equal(new TimeSpan(10, 0, 0), (left + new ScheduleTime(1, 0, 0)).Time);
+        Assert.Equal(new TimeSpan(9, 0, 0), left.Time);
         Assert.Equal(new TimeSpan(1, 0, 0), new ScheduleTime(23, 0, 0).AddTime(new TimeSpan(2, 0, 0)).Time);
         Assert.Equal(0.33, new ScheduleTime(0, 20, 0).TotalHours);
         Assert.Equal(-1, ScheduleTimeComparer.Compare(new ScheduleTime(1, 0, 0), new ScheduleTime(2, 0, 0)));
@@ -43,11 +45,17 @@ public class ScheduleTimeTests
     }
 
     [Fact]
-    public void AddTimeCarriesAndBorrowsOneStep()
+    public void AddTimeAddsTheWholeNumberAndWraps()
     {
-        var time = new ScheduleTime(10, 59, 0);
-        time.AddTime("m", 1);
-        Assert.Equal(new TimeSpan(11, 0, 0), time.Time);
+        var time = new ScheduleTime(10, 50, 0);
+        time.AddTime("m", 20);
+        Assert.Equal(new TimeSpan(11, 10, 0), time.Time);
+        var evening = new ScheduleTime(22, 0, 0);
+        evening.AddTime("h", 5);
+        Assert.Equal(new TimeSpan(3, 0, 0), evening.Time);
+        var seconds = new ScheduleTime(0, 0, 30);
+        seconds.AddTime("s", 90);
+        Assert.Equal(new TimeSpan(0, 2, 0), seconds.Time);
         var midnight = new ScheduleTime(0, 0, 0);
         midnight.AddTime("s", -1);
         Assert.Equal(new TimeSpan(23, 59, 59), midnight.Time);
@@ -58,8 +66,25 @@ public class ScheduleTimeTests
     }
 
     [Fact]
+    public void EqualTimesAreEqualAndHashAlike()
+    {
+        var shown = new ScheduleTime(9, 0, 0);
+        var hidden = new ScheduleTime(9, 0, 0) { ShowSeconds = false };
+        Assert.True(shown.Equals((object)hidden));
+        Assert.Contains(hidden, new System.Collections.Generic.HashSet<ScheduleTime> { shown });
+        Assert.Equal(new ScheduleTimeComparer().GetHashCode(shown), new ScheduleTimeComparer().GetHashCode(hidden));
+        int changes = 0;
+        shown.PropertyChanged += (s, e) => changes++;
+        shown.Reset(TimePart.Hours);
+        Assert.Equal(1, changes);
+    }
+
+    [Fact]
     public void TimeRangeRefusesAnEndBeforeItsStart()
     {
+        var start = new ScheduleTime(8, 0, 30);
+        new ScheduleTimeRange(start, new ScheduleTime(9, 0, 0));
+        Assert.Equal(new TimeSpan(8, 0, 30), start.Time);
         var range = new ScheduleTimeRange(new ScheduleTime(9, 0, 0), new ScheduleTime(17, 30, 0));
         Assert.Equal(8.5m, range.LaborTime);
         Assert.Throws<Exception>(() => new ScheduleTimeRange(new ScheduleTime(22, 0, 0), new ScheduleTime(6, 0, 0)));
@@ -86,6 +111,17 @@ public class ScheduleDayOptionsTests
         day.StartWork = new ScheduleTime(10, 0, 0);
         Assert.Equal(7.25, day.TotalHours);
         Assert.Equal(8.75, ScheduleDayOptions.GetLabourTime(8, 17.5, 0.75));
+    }
+
+    [Fact]
+    public void AddTimeAndCopiesKeepTheirOwnWorkTime()
+    {
+        var day = new ScheduleDayOptions(8, 17, 1);
+        day.AddTime(ScheduleParam.StartWork, 1, 0, 0);
+        Assert.Equal((new TimeSpan(9, 0, 0), 7.0), (day.StartWork.Time, day.TotalHours));
+        var copy = day;
+        copy.StartWork = new ScheduleTime(10, 0, 0);
+        Assert.Equal((7.0, 6.0), (day.TotalHours, copy.TotalHours));
     }
 
     [Fact]
@@ -136,6 +172,7 @@ public class ScheduleWeeksTests
         string text = string.Join(",", "0", work, work, work, work, work, "0");
         var week = ScheduleWeeks.Parse(text);
         Assert.Equal(8, week.Friday.TotalHours);
+        Assert.Equal(7, ScheduleWeeks.Parse(new ScheduleWeeks().ToString()).Friday.TotalHours);
         Assert.False(week.Sunday.IsDefine);
         ScheduleWeeks parsed = null;
         Assert.False(ScheduleWeeks.TryParse("0,0", ref parsed));
@@ -221,6 +258,20 @@ public class DateDayTests
     }
 
     [Fact]
+    public void OrderNullsAndDescriptionsWithDots()
+    {
+        Assert.True(new DateDay(5, 1) < new DateDay(3, 2));
+        Assert.True(new DateDay(3, 2) > new DateDay(5, 1));
+        Assert.False(new DateDay(3, 2) < new DateDay(3, 2));
+        Assert.False(DateDay.TryParse("5.0", out _));
+        Assert.True(DateDay.TryParse("24.5.Св. Кирил и Методий", out var day));
+        Assert.Equal("Св. Кирил и Методий", day.Description);
+        DateDay none = null;
+        Assert.True(none == null);
+        Assert.False(none != null);
+    }
+
+    [Fact]
     public void ValidatingCanCancelAChange()
     {
         var day = new DateDay(10, 5);
@@ -265,6 +316,10 @@ public class DayCollectionsTests
         // A day of the set cannot be changed into another day the set holds.
         days.Add("2.1");
         Assert.Throws<Exception>(() => days.ElementAt(0).Day = 2);
+        // A day the set does not hold is taken.
+        days.Add("15.7.x");
+        days["15.7"].Day = 20;
+        Assert.Equal(new[] { "1.1", "2.1", "20.7" }, days.Select(d => d.Code).ToArray());
     }
 
     [Fact]
@@ -326,6 +381,7 @@ public class MonthDateTests
         Assert.Throws<NotSupportedException>(() => new MonthDate(2026, 1) { Month = 13 });
         Assert.Throws<NotSupportedException>(() => new MonthDate(2026, 1) { Year = 1700 });
         Assert.ThrowsAny<ArgumentException>(() => empty.Next());
+        Assert.True(new MonthDate(2026, 5) { Month = 0 }.IsEmpty());
     }
 }
 
@@ -344,8 +400,13 @@ public class WorkPeriodTests
         period.SetPeriod(2026, 12);
         period.SetPeriod(2027, 1);
         Assert.Equal(1, changes);
+        period.Year = 2028;
+        period.Year = 2028;
+        Assert.Equal(2, changes);
         period.Month = 0;
         Assert.Equal(0, period.Year);
+        var early = new WorkPeriod(2010, 5);
+        Assert.Equal(new MonthDate(2010, 5), early.Period);
     }
 
     [Fact]
@@ -362,7 +423,7 @@ public class WorkPeriodTests
         stat.WorkHoursInMonth = 28 * 24;
         var same = new WorkPeriodStat(stat.owner) { MissionDayInMonth = 20, HolidaysInMonth = 8, WorkHoursInMonth = 28 * 24 };
         Assert.True(stat == same);
-        Assert.False(stat.Equals(same));
+        Assert.True(stat.Equals(same));
     }
 }
 
