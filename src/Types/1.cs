@@ -298,40 +298,22 @@ public class ScheduleDay : IEnumerable<ScheduleTimeRange>
     }
 
     /// <summary>
-    /// Returns the working hours left from start_time, counted from the start of the first range; a
-    /// start_time before that start is moved up to it. For ranges 8–12 and 13–17 with start_time
-    /// 10, the result is 8 - 2 = 6. The time taken out is not capped, so a late start_time can make
-    /// the result negative.
+    /// Returns the working hours left from start_time: for each range, the hours from the later of
+    /// its start and start_time to its end. For ranges 8–12 and 13–17 with start_time 10, the
+    /// result is 2 + 4 = 6; after the last range it is 0.
     /// </summary>
     public decimal GetRemainerLaborTime(decimal start_time)
     {
         decimal result = new();
-        if (Schedule.Count == 0) return decimal.Zero;
-        // Only the first range's start is used, so the ranges are expected in time order.
-        decimal start_end = (decimal)Schedule[0].Start.TotalHours;
-        // Временная метка раньше чем время начала рабочего дня
-        if (start_time < start_end)
-        {
-            start_time = start_end;
-        }
 
         foreach (ScheduleTimeRange time in Schedule)
         {
-            result += time.LaborTime; // объем рабочего времени
+            // Временная метка раньше чем время начала диапазона
+            decimal from = Math.Max((decimal)time.Start.Time.TotalHours, start_time);
+            result += Math.Max(decimal.Zero, (decimal)time.End.Time.TotalHours - from); // объем рабочего времени
         }
 
-        if (result != 0)
-        {
-            if (start_time > start_end)
-            {
-                return result - (start_time - start_end);
-            }
-            else return result;
-        }
-        else
-        {
-            return decimal.Zero;
-        }
+        return result;
     }
 
     public decimal GetNoLaborTime => new decimal(24) - GetLaborTime;
@@ -711,20 +693,21 @@ public class ScheduleTaskRange
     public void SetEndDate(DateTime value) { end = value; }
 
     /// <summary>
-    /// Rounds to the nearest minute, with 30 seconds rounding up: 10:15:30 becomes 10:16:00 and
-    /// 10:15:29 becomes 10:15:00. Milliseconds are kept as they are.
+    /// Rounds to the nearest whole minute, with 30 seconds rounding up: 10:15:30 becomes 10:16:00
+    /// and 10:15:29.900 becomes 10:15:00.
     /// </summary>
     public static DateTime Round(DateTime value)
     {
         int secs = value.Second;
+        value = value.AddTicks(-(value.Ticks % TimeSpan.TicksPerMinute));
 
         if (secs >= 30)
         {
-            return value.AddSeconds(60 - secs);
+            return value.AddMinutes(1);
         }
         else
         {
-            return value.AddSeconds(-secs);
+            return value;
         }
     }
 }

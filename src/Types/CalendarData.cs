@@ -75,7 +75,7 @@ namespace MiriDor.Calendar.Types {
 		/// <summary>
 		/// Exception day number given as a five-digit OLE Automation date, for example 45000.
 		/// </summary>
-		private const string ExceptDaySchedRegex = @"(?<=\u007c{2})(?<Idx>\d)\u0028d\u007c(?<dateOle>\d{5})";
+		private const string ExceptDaySchedRegex = @"(?<=\u007c{2})(?<Idx>\d+)\u0028d\u007c(?<dateOle>\d{5})";
 		private readonly Regex exceptDaySched = new Regex(ExceptDaySchedRegex, RegexOptions.Compiled);
 
 		#endregion
@@ -85,14 +85,16 @@ namespace MiriDor.Calendar.Types {
 			ExceptionDays = new ScheduleExceptionDays();
             Name = name;
 			CalendarID = id;
-            CalendarDataString = calendarData;
             mRanges = new Dictionary<string, MonthRange>();
             yRanges = new Dictionary<int, YearRange>();
+            CalendarDataString = calendarData;
         }
 
         #region ПОЛЯ
 
         private string dataString = string.Empty;
+
+        private readonly object initLock = new object();
 
         #endregion
 
@@ -111,6 +113,12 @@ namespace MiriDor.Calendar.Types {
 			}
 			set {
 				dataString = value;
+				// A new string starts afresh: the week, the exception days, the flags and the caches.
+				DaysOfWeek = new ScheduleWeek();
+				ExceptionDays = new ScheduleExceptionDays();
+				IsInitialize = IsIniWeek = IsIniExcept = false;
+				mRanges.Clear();
+				yRanges.Clear();
 				Task.Run(() => {
 					ParseStringWeekDays();
 					// Each flag is set before its event fires, so InitializedWeekDays handlers
@@ -118,8 +126,7 @@ namespace MiriDor.Calendar.Types {
 					IsIniWeek = true;
 					Thread.Sleep(100);
 					OnInitializedWeekDays(new EventArgs());
-					// Both tasks call InitializeData; whichever finishes last sees both flags and
-					// raises Initialized, and if both see them, Initialized can fire twice.
+					// Both tasks call InitializeData; the first to see both flags raises Initialized.
 					InitializeData();
 				});
 				Task.Run(() => {
@@ -190,11 +197,14 @@ namespace MiriDor.Calendar.Types {
 
 		/// <summary>провеодится инициализация после завершения инициализации РНД и дней исключений</summary>
 		private void InitializeData() {
-			if(IsIniWeek && IsIniExcept) {
+			lock(initLock) {
+				if(IsInitialize || !(IsIniWeek && IsIniExcept)) {
+					return;
+				}
 				IsInitialize = true;
-				Thread.Sleep(100);
-				OnInitialized(new EventArgs());
 			}
+			Thread.Sleep(100);
+			OnInitialized(new EventArgs());
 		}
 
 		#region МЕТОДЫ
@@ -296,19 +306,12 @@ namespace MiriDor.Calendar.Types {
 
 
             // Если продолжит занимает несколько лет
-            if (yRanges.TryGetValue(dateEnd.Year, out var year)) {
-				if(year.LaborTime < duration) {
-					duration -= year.LaborTime;
-					dateEnd = TargetEndYear(year.NextDate(), ref duration);
-				}
-            }
-            else {
-                year = new YearRange(dateEnd, this);
-                yRanges.Add(year.Year, year);
-                if (year.LaborTime < duration) {
-                    duration -= year.LaborTime;
-                    dateEnd = TargetEndYear(year.NextDate(), ref duration);
-                }
+            // The first year is counted from the task's start and not cached: the caches hold whole
+            // years and months only.
+            var year = new YearRange(dateEnd, this);
+            if (year.LaborTime < duration) {
+                duration -= year.LaborTime;
+                dateEnd = TargetEndYear(year.NextDate(), ref duration);
             }
             task.End = TargetEnd(dateEnd, duration);
 			return task;
@@ -318,16 +321,15 @@ namespace MiriDor.Calendar.Types {
 		/// <param name="baseDate">дата с которой происходит вычисление</param>
 		public DateTime TargetStartDate(DateTime baseDate) {
             ScheduleDay day = GetScheduleDay(baseDate);
-			if (day.IsWorkDay) {
-                // Only the first range is checked, so a time between or after ranges is returned
-                // unchanged.
-                TimeSpan dayStart = day.Schedule[0].Start.Time;
-				// если дата меньше чем начало дня, то установить начало дня
-				return (baseDate - baseDate.Date) < dayStart ? baseDate.Date.Add(day.Schedule[0].Start.Time) : baseDate;
-			} else {
-				baseDate = baseDate.AddDays(1);
-				return this.TargetStartDate(baseDate);
+			TimeSpan time = baseDate - baseDate.Date;
+			foreach (ScheduleTimeRange range in day.Schedule) {
+				// если дата меньше чем начало диапазона, то установить начало диапазона
+				if (range.LaborTime > decimal.Zero && time < range.End.Time) {
+					return time < range.Start.Time ? baseDate.Date.Add(range.Start.Time) : baseDate;
+				}
 			}
+			// After the last range, or on a day off, the next day is tried from its start.
+			return this.TargetStartDate(baseDate.Date.AddDays(1));
 
 		}
 
@@ -341,18 +343,17 @@ namespace MiriDor.Calendar.Types {
 			}
             MonthRange range;
             string key = MonthRange.Key(baseDate);
-            if(mRanges.TryGetValue(key, out range)) {
-				if(range.LaborTime < duration) {
-					// The remainder goes on from the next month's start, so the cached month total
-					// must be counted from that start.
-					return this.TargetEnd(range.NextDate(), duration - range.LaborTime);
-				}
-            } else {
+            // Only a whole month, counted from its first day, is cached; a month entered at the
+            // task's start is counted from that start each time.
+            bool whole = baseDate == new DateTime(baseDate.Year, baseDate.Month, 1);
+            if(!whole || !mRanges.TryGetValue(key, out range)) {
                 range = new MonthRange(baseDate, this);
-                mRanges.Add(key, range);
-                if (range.LaborTime < duration) {
-                    return this.TargetEnd(range.NextDate(), duration - range.LaborTime);
+                if (whole) {
+                    mRanges.Add(key, range);
                 }
+            }
+            if (range.LaborTime < duration) {
+                return this.TargetEnd(range.NextDate(), duration - range.LaborTime);
             }
 
 
@@ -384,7 +385,7 @@ namespace MiriDor.Calendar.Types {
 
 		/// <summary>
 		/// Walks day by day; on a working day whose remaining labor is too short, it moves to the
-		/// next day's first range start.
+		/// next day, counted from its own first range.
 		/// </summary>
 		private DateTime TargetEndDate(DateTime baseDate, decimal remDuration) {
 			if(remDuration == decimal.Zero) {
@@ -397,7 +398,7 @@ namespace MiriDor.Calendar.Types {
                 decimal remainLabor = day.GetRemainerLaborTime((decimal)baseDate.TimeOfDay.TotalHours);
 				if(remDuration > remainLabor) {
                     decimal remain = remDuration - remainLabor;
-					return this.TargetEndDate(baseDate.Date.AddTicks(day.Schedule[0].Start.Ticks).AddDays(1), remain);
+					return this.TargetEndDate(baseDate.Date.AddDays(1), remain);
 				} else {
                     DateTime end = default;
                     foreach (var range in day.Schedule) {

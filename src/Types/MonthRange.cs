@@ -59,6 +59,9 @@ namespace MiriDor.Calendar.Types
 			End = new DateTime(Year, Month, DateTime.DaysInMonth(Year, Month));
 
 			Initialize();
+			// On the first day only the hours after the given time of day count.
+			ScheduleDay first = calendar.GetScheduleDay(date);
+			LaborTime -= first.GetLaborTime - first.GetRemainerLaborTime((decimal)date.TimeOfDay.TotalHours);
 		}
 
 		private void Initialize()

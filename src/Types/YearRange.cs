@@ -26,6 +26,9 @@ namespace MiriDor.Calendar.Types
 			// after End.
 			this.nextDate = new DateTime(Year + 1, 1, 1);
 			this.Initialize();
+			// On the first day only the hours after the given time of day count.
+			ScheduleDay first = calendar.GetScheduleDay(date);
+			this.LaborTime -= first.GetLaborTime - first.GetRemainerLaborTime((decimal)date.TimeOfDay.TotalHours);
 		}
 
 		private void Initialize()

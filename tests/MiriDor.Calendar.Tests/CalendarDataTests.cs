@@ -23,6 +23,17 @@ public class CalendarDataTests
         "Exceptions()(\x7F\x7F    (0||1(d|46358((0||1(s|10:00|f|14:00))" +
         "\x7F    (1||2(d|46359())))";
 
+    // Sunday off, Monday to Thursday 08:00-12:00 and 13:00-17:00, Friday 09:00-13:00 and
+    // 14:00-18:00, Saturday 10:00-14:00.
+    private const string Shifts =
+        "Calendar()(\x7F\x7F    (DaysOfWeek()(\x7F\x7F    (0||1()" +
+        "\x7F    (0||2((0||1(s|08:00|f|12:00)(1||2(s|13:00|f|17:00))" +
+        "\x7F    (0||3((0||1(s|08:00|f|12:00)(1||2(s|13:00|f|17:00))" +
+        "\x7F    (0||4((0||1(s|08:00|f|12:00)(1||2(s|13:00|f|17:00))" +
+        "\x7F    (0||5((0||1(s|08:00|f|12:00)(1||2(s|13:00|f|17:00))" +
+        "\x7F    (0||6((0||1(s|09:00|f|13:00)(1||2(s|14:00|f|18:00))" +
+        "\x7F    (0||7((0||1(s|10:00|f|14:00))))\x7F\x7F  (1||VIEW()";
+
     internal static CalendarData Parse(string text)
     {
         using var done = new ManualResetEventSlim();
@@ -84,6 +95,49 @@ public class CalendarDataTests
         // 32 hours are left in 2026 and 2088 in 2027, so 80 hours fall in January 2028.
         ScheduleTaskRange longTask = Parse(Calendar).TargetDates(2200m, new DateTime(2026, 12, 28, 9, 0, 0));
         Assert.Equal(new DateTime(2028, 1, 14, 18, 0, 0), longTask.End);
+    }
+
+    [Fact]
+    public void DayWalkCountsTheHoursLeftInEachRange()
+    {
+        CalendarData data = Parse(Shifts);
+        ScheduleDay monday = data.GetScheduleDay(new DateTime(2026, 3, 9));
+        Assert.Equal((3m, 0m), (monday.GetRemainerLaborTime(14m), monday.GetRemainerLaborTime(20m)));
+        Assert.Equal(new DateTime(2026, 3, 10, 11, 0, 0), data.TargetDates(6m, new DateTime(2026, 3, 9, 14, 0, 0)).End);
+        Assert.Equal(new DateTime(2026, 3, 9, 17, 0, 0), data.TargetDates(12m, new DateTime(2026, 3, 7, 10, 0, 0)).End);
+        Assert.Equal(new DateTime(2026, 3, 10, 15, 0, 0), data.TargetDates(20m, new DateTime(2026, 3, 6, 16, 0, 0)).End);
+        Assert.Equal(new DateTime(2026, 3, 9, 8, 0, 0), data.TargetStartDate(new DateTime(2026, 3, 8, 12, 0, 0)));
+        Assert.Equal(new DateTime(2026, 3, 10, 8, 0, 0), data.TargetStartDate(new DateTime(2026, 3, 9, 18, 30, 0)));
+        Assert.Equal(new DateTime(2026, 3, 9, 13, 0, 0), data.TargetStartDate(new DateTime(2026, 3, 9, 12, 30, 0)));
+        Assert.Equal(new DateTime(2026, 3, 9, 10, 15, 0), ScheduleTaskRange.Round(new DateTime(2026, 3, 9, 10, 15, 29, 900)));
+    }
+
+    [Fact]
+    public void MonthAndYearShortcutsCountFromTheTaskStart()
+    {
+        CalendarData data = Parse(Shifts);
+        Assert.Equal(new DateTime(2026, 4, 1, 14, 0, 0), data.TargetDates(10m, new DateTime(2026, 3, 31, 11, 0, 0)).End);
+        Assert.Equal(new DateTime(2026, 3, 4, 12, 0, 0), data.TargetDates(20m, new DateTime(2026, 3, 2, 8, 0, 0)).End);
+        Assert.Equal(new DateTime(2027, 1, 1, 15, 0, 0), data.TargetDates(10m, new DateTime(2026, 12, 31, 11, 0, 0)).End);
+        Assert.Equal(new DateTime(2026, 12, 30, 12, 0, 0), data.TargetDates(20m, new DateTime(2026, 12, 28, 8, 0, 0)).End);
+    }
+
+    [Fact]
+    public void LoadingRaisesInitializedOnceAndStartsAfresh()
+    {
+        string twelve = Shifts + "Exceptions()(\x7F\x7F    "
+            + string.Join("\x7F    ", Enumerable.Range(0, 12).Select(i => $"({i}||{i + 1}(d|{46388 + i}())")) + "))";
+        int initialized = 0;
+        var data = new CalendarData(1, "Смены", twelve);
+        data.Initialized += (s, e) => initialized++;
+        Thread.Sleep(1000);
+        Assert.Equal(1, initialized);
+        Assert.Equal(12, data.CountExceptionDays);
+        data.CalendarDataString = Shifts;
+        Thread.Sleep(1000);
+        Assert.Equal(2, initialized);
+        Assert.Equal(8m, data.DaysOfWeek.GetLaborTime((int)DayOfWeek.Monday));
+        Assert.Equal(0, data.CountExceptionDays);
     }
 
     [Fact]
