@@ -37,8 +37,6 @@ public class MainForm : Form
         var navigator = new MonthNavigator { Location = new Point(556, 32), Width = 210 };
         var datePicker = new ExtNullDatePicker { Location = new Point(556, 112), Width = 210 };
         var timeField = new TimeField { Location = new Point(556, 192), Width = 210 };
-        timeField.BeginInit();
-        timeField.EndInit();
         var viewerButton = new Button { Location = new Point(556, 272), Width = 210, Text = "CalendarViewer" };
         Label monthLabel = AddLabel(new Point(556, 60)), dateLabel = AddLabel(new Point(556, 140)),
             timeLabel = AddLabel(new Point(556, 220)), menuLabel = AddLabel(new Point(556, 300));

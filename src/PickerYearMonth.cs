@@ -92,6 +92,7 @@ namespace MiriDor.Calendar
         }
         public new void SetDate(DateTime value)
         {
+            currValue = value;
             base.SetDate(value);
         }
         protected override void WndProc(ref Message m)
@@ -105,14 +106,14 @@ namespace MiriDor.Calendar
                 switch (hit.HitArea)
                 {
                     case MonthCalendar.HitArea.NextMonthButton:
-                        // Navigation runs first, and then the selection is moved to the same month
-                        // in the year now shown.
-                        base.WndProc(ref m);
-                        SetDate(GetYearMonth());
-                        return;
                     case MonthCalendar.HitArea.PrevMonthButton:
+                        // Navigation runs first, and then, in the year view, the selection is
+                        // moved to the same month in the year now shown.
                         base.WndProc(ref m);
-                        SetDate(GetYearMonth());
+                        if (view == (int)MonCalView.MCMV_YEAR)
+                        {
+                            base.SetDate(GetYearMonth());
+                        }
                         return;
                     default:
                         // In the year view a click on a month cell is consumed here and becomes

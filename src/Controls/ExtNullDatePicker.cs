@@ -34,6 +34,11 @@ public class ExtNullDatePicker : DateTimePicker
     /// </summary>
     private DateTime? thisValue;
 
+    /// <summary>
+    /// Set while the drop-down is open, so its closing can take the date of an empty picker.
+    /// </summary>
+    private bool droppedDown;
+
     #endregion
 
     #region Constructor
@@ -46,6 +51,7 @@ public class ExtNullDatePicker : DateTimePicker
         // ResizeRedraw repaints the whole control on every resize.
         SetStyle(ControlStyles.ResizeRedraw, true);
         DoubleBuffered = true;
+        DropDown += (s, e) => droppedDown = true;
     }
 
     #endregion
@@ -61,11 +67,31 @@ public class ExtNullDatePicker : DateTimePicker
             Value = base.Value;
         }
     }
+    protected override void OnCloseUp(EventArgs eventargs)
+    {
+        TakeDroppedDate();
+        base.OnCloseUp(eventargs);
+    }
+
+    /// <summary>
+    /// The base of an empty picker holds today, so a pick of today raises no change there: the
+    /// closing drop-down of an empty picker sets Value here. Mono raises no CloseUp; its drop-down
+    /// gives the focus back to the picker as it closes.
+    /// </summary>
+    private void TakeDroppedDate()
+    {
+        if (droppedDown && thisValue == null)
+        {
+            Value = base.Value;
+        }
+        droppedDown = false;
+    }
     protected override void OnGotFocus(EventArgs e)
     {
         // Focus only swaps the border colour, so a colour set through BorderColor is replaced on
         // the next focus change.
         borderColor = SystemColors.MenuHighlight;
+        TakeDroppedDate();
         base.OnGotFocus(e);
     }
     protected override void OnLostFocus(EventArgs e)
@@ -165,17 +191,16 @@ public class ExtNullDatePicker : DateTimePicker
     {
         base.OnMouseWheel(e);
 
-        // Wheel up sends DOWN and wheel down sends UP to the focused field, so the direction is
-        // reversed from the arrow keys.
+        // Wheel up sends UP and wheel down sends DOWN to the focused field, as the arrow keys.
         if (Focused)
         {
             if (e.Delta > 0)
             {
-                SendKeys.Send("{DOWN}");
+                SendKeys.Send("{UP}");
             }
             else if (e.Delta < 0)
             {
-                SendKeys.Send("{UP}");
+                SendKeys.Send("{DOWN}");
             }
         }
     }

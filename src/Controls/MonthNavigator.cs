@@ -284,10 +284,11 @@ namespace MiriDor.Calendar.Controls
             switch (e.KeyCode)
             {
                 case Keys.Left:
-                    Value = Value.Back();
+                    // An empty navigator stays empty.
+                    if (!IsEmpty) Value = Value.Back();
                     break;
                 case Keys.Right:
-                    Value = Value.Next();
+                    if (!IsEmpty) Value = Value.Next();
                     break;
                 case Keys.Up:
                     Up();
@@ -299,8 +300,9 @@ namespace MiriDor.Calendar.Controls
                     Value = null;
                     break;
                 case Keys.C:
-                    // Ctrl must be the only modifier. Ctrl+Shift+C and Ctrl+Alt+C do nothing here.
-                    if (ModifierKeys == Keys.Control)
+                    // Ctrl must be the only modifier. Ctrl+Shift+C and Ctrl+Alt+C do nothing here,
+                    // and an empty navigator copies nothing.
+                    if (ModifierKeys == Keys.Control && !IsEmpty)
                     {
                         // The copied text is the first day of the month in DateTime.ToString
                         // format for the current culture. Ctrl+V parses it back with
@@ -617,10 +619,9 @@ namespace MiriDor.Calendar.Controls
         {
             get
             {
-                // The getter creates an empty MonthDate when the field is null, so readers of
-                // Value never get null, even right after Value = null. Text and ToString read the
-                // field directly and can still see null.
-                return monthDate ?? (monthDate = new MonthDate());
+                // The getter gives an empty MonthDate when the field is null, so readers of Value
+                // never get null, even right after Value = null; the field stays as it is.
+                return monthDate ?? new MonthDate();
             }
             set
             {

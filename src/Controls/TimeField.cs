@@ -107,7 +107,10 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		{
 			if (_value != value)
 			{
+				// The watching follows the value.
+				_value.PropertyChanged -= PropertyChanged;
 				_value = value;
+				_value.PropertyChanged += PropertyChanged;
 				currentValueChanged = true;
 				UpdateEditText();
 			}
@@ -127,6 +130,11 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 			_ShowSeconds = value;
 			currentValueChanged = true;
 			UpdateEditText();
+			// Hidden seconds cannot stay selected.
+			if (!value && _TimePart == TimePart.Seconds)
+			{
+				TimeParts = TimePart.Minutes;
+			}
 		}
 	}
 
@@ -180,8 +188,11 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 
 	protected override void Dispose(bool disposing)
 	{
-		EditBox.Dispose();
-		UpDownButtons.Dispose();
+		if (disposing)
+		{
+			EditBox.Dispose();
+			UpDownButtons.Dispose();
+		}
 		base.Dispose(disposing);
 	}
 
@@ -204,6 +215,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		SetStyle(ControlStyles.OptimizedDoubleBuffer, value: true);
 		SetStyle(ControlStyles.StandardClick, value: false);
 		SetStyle(ControlStyles.UseTextForAccessibility, value: false);
+		_value.PropertyChanged += PropertyChanged;
 		base.ResumeLayout(performLayout: true);
 		PerformLayout();
 	}
@@ -211,7 +223,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 	public TimeField(ScheduleTime value)
 		: this()
 	{
-		_value = value;
+		Value = value;
 	}
 
 	public TimeField(TimeSpan value)
@@ -228,9 +240,6 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 	public void EndInit()
 	{
 		initializing = false;
-		// The handler is attached only here, so a field never put through BeginInit/EndInit does
-		// not react to changes made directly on its ScheduleTime.
-		_value.PropertyChanged += PropertyChanged;
 		UpdateEditText();
 	}
 

@@ -81,12 +81,11 @@ public class ToolStripMonthNavigator : ToolStripMenuItem
 	protected override void OnMouseDown(MouseEventArgs e)
 	{
 		// Any mouse press closes an open drop-down first; a left double-click then clears the
-		// value to null without raising ValueChanged.
+		// value to null.
 		HideDropDown();
 		if (e.Button == MouseButtons.Left && e.Clicks == 2)
 		{
-			monthDate = null;
-			Invalidate();
+			Value = null;
 		}
 		else
 		{

@@ -60,7 +60,7 @@ namespace MiriDor.Calendar.Types
 			                      MinSecRX = new Regex(MinSecRegex, RegexOptions.Compiled);
 
 		private const string TimeRegex = @"^([0|1|2]{1}\d):([0|1|2|3|4|5]{1}\d)($)|(:([0|1|2|3|4|5]{1}\d)$)";
-		private const string HoursRegex = @"^[0|1|2]{1}\d$";
+		private const string HoursRegex = @"^([0|1]{1}\d|2[0-3])$";
 		private const string MinSecRegex = @"^[0|1|2|3|4|5]{1}\d$";
 		
 		/// <summary>

@@ -56,6 +56,18 @@ public class MonthNavigatorTests
     }
 
     [Fact]
+    public void EmptyNavigatorStaysEmpty()
+    {
+        var navigator = new Navigator();
+        using var host = new Host(navigator);
+        Assert.True(navigator.Value.IsEmpty());
+        Assert.Equal(MonthDate.EmptyString, navigator.Text);
+        Assert.True(navigator.Press(Keys.Left));
+        Assert.True(navigator.Press(Keys.Right));
+        Assert.True(navigator.IsEmpty);
+    }
+
+    [Fact]
     public void SelectorPicksTheMonth()
     {
         var navigator = new MonthNavigator();
@@ -86,6 +98,9 @@ public class MonthPickerTests
         picker.Value = new DateTime(2027, 3, 15);
         Assert.Equal(1, changes);
         Assert.Equal(new DateTime(2027, 3, 15), picker.SelectionStart.Date);
+        picker.SetDate(new DateTime(2025, 3, 1));
+        picker.Value = new DateTime(2027, 3, 15);
+        Assert.Equal(2, changes);
     }
 
     private sealed class MenuItem : ToolStripMonthNavigator
@@ -111,6 +126,8 @@ public class MonthPickerTests
         Assert.Equal(1, changes);
         item.DoubleClickItem();
         Assert.True(item.IsEmpty);
+        Assert.Null(item.Value);
+        Assert.Equal(2, changes);
     }
 }
 
@@ -148,6 +165,27 @@ public class TimeFieldTests
         field.DownButton();
         Assert.Equal(4, field.Value.Hours);
         Assert.True(changes >= 6);
+    }
+
+    [Fact]
+    public void WatchingFollowsValueWithoutInit()
+    {
+        var field = new Field();
+        using var host = new Host(field);
+        int changes = 0;
+        field.ValueChanged += (s, e) => changes++;
+        field.Value = new ScheduleTime(2, 0, 0);
+        field.Selection = TimePart.Hours;
+        field.UpButton();
+        Assert.Equal((3, 1), (field.Value.Hours, changes));
+        field.Type('0', '2', '5');
+        Assert.Equal(5, field.Value.Hours);
+        field.ShowSeconds = true;
+        field.Value = new ScheduleTime(8, 30, 51);
+        field.Selection = TimePart.Seconds;
+        field.ShowSeconds = false;
+        field.Type('3', '1');
+        Assert.Equal((31, "08:31"), (field.Value.Minutes, field.Text));
     }
 
     [Fact]
@@ -225,6 +263,24 @@ public class ExtNullDatePickerTests
         Assert.Equal(3, changes);
         picker.EmptyValue = "не задана дата выплаты";
         Assert.Equal("не задана дата в", picker.EmptyValue);
+    }
+
+    private sealed class Picker : ExtNullDatePicker
+    {
+        public void PickWithoutChange()
+        {
+            OnDropDown(EventArgs.Empty);
+            OnCloseUp(EventArgs.Empty);
+        }
+    }
+
+    [Fact]
+    public void APickOnAnEmptyPickerSetsValue()
+    {
+        var picker = new Picker();
+        using var host = new Host(picker);
+        picker.PickWithoutChange();
+        Assert.Equal(DateTime.Today, picker.Value?.Date);
     }
 
     [Fact]
