@@ -10,6 +10,10 @@ namespace MiriDor.Calendar
 {
     public class DayConverter : ExpandableObjectConverter
     {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
         /// <summary>
         /// Strings that DateDay.TryParse rejects, and all non-strings, fall through to the base
         /// converter, which may throw.
@@ -38,9 +42,10 @@ namespace MiriDor.Calendar
         }
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            if (destinationType == typeof(string))
+            if (destinationType == typeof(string) && value is DateDay text)
             {
-                return value.ToString();
+                // The "day.month.description" form that ConvertFrom reads back.
+                return $"{text.Code}.{text.Description}";
             }
             if (destinationType == typeof(InstanceDescriptor))
             {

@@ -28,10 +28,10 @@ namespace MiriDor.Calendar
         {
             WFES = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 
-                // A fresh collection is handed to the dialog, so cancelling leaves the original
-                // value untouched.
+                // A fresh collection of copies is handed to the dialog, so cancelling leaves the
+                // original value and its days untouched.
                 DayCollections arrayValues = [];
-                arrayValues.Union([.. (DayCollections)value]);
+                arrayValues.Union([.. ((DayCollections)value).Select(d => new DateDay(d.Day, (int)d.Month, d.Description))]);
             FEditor = new CollectionDayEditor
             {
                 EditValue = arrayValues

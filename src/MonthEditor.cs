@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using MiriDor.Calendar.Types;
 
 namespace MiriDor.Calendar
 {
@@ -54,9 +55,8 @@ namespace MiriDor.Calendar
             // does not close the drop-down before it opens.
             Selector.SelectedIndexChanged += Selector_SelectedIndexChanged;
             iWFES.DropDownControl(Selector);
-            // The returned value is the zero-based index, not the 1-based month that was read in,
-            // so January comes back as 0.
-            int getValue = Selector.SelectedIndex;
+            // The month shown, as the Months value that the property takes.
+            Months getValue = (Months)(Selector.SelectedIndex + 1);
             Selector.Dispose();
             Selector = null;
             return getValue;

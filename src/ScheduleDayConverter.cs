@@ -42,6 +42,10 @@ namespace MiriDor.Calendar
         {
             return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
         }
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             if (value is string s)

@@ -27,27 +27,26 @@ namespace MiriDor.Calendar
                 string[] items = ((string)value).Split(char.Parse(":"));
                 if (items.Length < 2 || items.Length > 3)
                 {
-                    MessageBox.Show($"ошибка здесь 3 {(string)value}");
+                    throw new NotSupportedException($"ошибка здесь 3 {(string)value}");
                 }
                 var sall = 0;
-                // A failed parse leaves the field at 0, and a message box is shown instead of
-                // throwing.
-                if (!int.TryParse(items[0], out int hours) && hours < 0 && hours > 23)
+                // A part that is not a number or out of range is refused.
+                if (!int.TryParse(items[0], out int hours) || hours < 0 || hours > 23)
                 {
-                    MessageBox.Show($"ошибка здесь 4 {(string)value}");
+                    throw new NotSupportedException($"ошибка здесь 4 {(string)value}");
                 }
-                if (!int.TryParse(items[1], out int minutes) && minutes < 0 && minutes > 59)
+                if (!int.TryParse(items[1], out int minutes) || minutes < 0 || minutes > 59)
                 {
-                    MessageBox.Show($"ошибка здесь 5 {(string)value}");
+                    throw new NotSupportedException($"ошибка здесь 5 {(string)value}");
                 }
                 bool t = false;
                 if (items.Length > 2)
                 {
                     t = true;
 
-                    if (!int.TryParse(items[2], out sall) && sall < 0 && sall > 59)
+                    if (!int.TryParse(items[2], out sall) || sall < 0 || sall > 59)
                     {
-                        MessageBox.Show($"ошибка здесь 6 {(string)value}");
+                        throw new NotSupportedException($"ошибка здесь 6 {(string)value}");
                     }
                 }
                 return new ScheduleTime() { Hours = hours, Minutes = minutes ,Seconds = sall,ShowSeconds = t};

@@ -38,13 +38,13 @@ namespace MiriDor.Calendar {
 			// it.
 			iWFES = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 			var cValue = (ScheduleTime)value;
-			// The field edits the value in place, so a copy is kept for Escape to restore.
-			CurrentValue = new ScheduleTime(cValue);
-			LSelector = new TimeField(cValue) {
+			// The field edits a copy, so the grid sees a new value; the original is kept for Escape
+			// to restore.
+			CurrentValue = cValue;
+			LSelector = new TimeField(new ScheduleTime(cValue)) {
                 Location = new Point(0, 0), 
                 Selection = TimePart.Hours, 
 				ShowSeconds = false, 
-                Value = cValue, 
                 Tag = 0
 			};
 			LSelector.KeyDown += Selector_KeyDown;

@@ -136,6 +136,7 @@ namespace MiriDor.Calendar.Controls
             PropertyGridItem.Name = "PropertyGridItem";
             PropertyGridItem.Size = new Size(269, 292);
             PropertyGridItem.TabIndex = 0;
+            PropertyGridItem.PropertyValueChanged += PropertyGridItem_PropertyValueChanged;
             // 
             // DayCollectionEditor
             // 
@@ -201,7 +202,7 @@ namespace MiriDor.Calendar.Controls
 
         private void ListBoxItems_KeyDown(object sender, KeyEventArgs e) { if (e.KeyCode == Keys.Delete) Remove(); }
 
-        private async void PropertyGridItem_PropertyValueChanged(object s, PropertyValueChangedEventArgs e) => await System.Threading.Tasks.Task.Run(UpdateList);
+        private void PropertyGridItem_PropertyValueChanged(object s, PropertyValueChangedEventArgs e) => UpdateList();
         #region Implementation FormDateDay
         internal class FormDateDayEditor : Form
         {

@@ -400,6 +400,7 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
 
     [PropertyOrder(10)]
     [TypeConverter(typeof(ScheduleTimeConverter))]
+    [Editor(typeof(ScheduleTimeEditor), typeof(System.Drawing.Design.UITypeEditor))]
     [RefreshProperties(RefreshProperties.All)]
     public ScheduleTime StartWork
     {
@@ -409,6 +410,7 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
 
     [PropertyOrder(20)]
     [TypeConverter(typeof(ScheduleTimeConverter))]
+    [Editor(typeof(ScheduleTimeEditor), typeof(System.Drawing.Design.UITypeEditor))]
     [RefreshProperties(RefreshProperties.All)]
     public ScheduleTime EndWork
     {
@@ -418,6 +420,7 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
 
     [PropertyOrder(30)]
     [TypeConverter(typeof(ScheduleTimeConverter))]
+    [Editor(typeof(ScheduleTimeEditor), typeof(System.Drawing.Design.UITypeEditor))]
     [RefreshProperties(RefreshProperties.All)]
     public ScheduleTime StopOver
     {

@@ -289,6 +289,7 @@ namespace MiriDor.Calendar.Types {
 		[RefreshProperties(System.ComponentModel.RefreshProperties.All)]
 		[DisplayName("Месяц")]
 		[Description("Номер месяца, Integer")]
+		[Editor(typeof(MonthEditor), typeof(UITypeEditor)), TypeConverter(typeof(MonthEnumConverter))]
 		public Months Month {
 			get {
 				return _Month;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
+using System.Runtime.Serialization;
 
 namespace MiriDor.Calendar.Types
 {
@@ -103,6 +104,8 @@ namespace MiriDor.Calendar.Types
 		}
 
 		public DayCollections(IEqualityComparer<DateDay> comparer) : base(comparer) { }
+
+		protected DayCollections(SerializationInfo info, StreamingContext context) : base(info, context) { }
 
 		/// <summary>
 		/// This constructor and the one taking a comparer fill the set directly, so their items get

@@ -97,7 +97,7 @@ namespace MiriDor.Calendar.Types
 		/// </summary>
 		[Description("Расписание работы в понедельник ч., ScheduleDay")]
 		[RefreshProperties(RefreshProperties.All)]
-		[DefaultValue("9.00:18.00:0:75")]
+		[DefaultValue(typeof(ScheduleDayOptions), "9.00:18.00:0.75")]
 		[PropertyOrder(10)]
 		public ScheduleDayOptions Monday
 		{
@@ -117,7 +117,7 @@ namespace MiriDor.Calendar.Types
 		/// </summary>
 		[Description("Расписание работы в вторник ч., ScheduleDay")]
 		[RefreshProperties(RefreshProperties.All)]
-		[DefaultValue("9.00:18.00:0:75")]
+		[DefaultValue(typeof(ScheduleDayOptions), "9.00:18.00:0.75")]
 		[PropertyOrder(20)]
 		public ScheduleDayOptions Tuesday
 		{
@@ -137,7 +137,7 @@ namespace MiriDor.Calendar.Types
 		/// </summary>
 		[Description("Расписание работы в среду ч., ScheduleDay")]
 		[RefreshProperties(RefreshProperties.All)]
-		[DefaultValue("9.00:18.00:0.75")]
+		[DefaultValue(typeof(ScheduleDayOptions), "9.00:18.00:0.75")]
 		[PropertyOrder(30)]
 		public ScheduleDayOptions Wednesday
 		{
@@ -157,7 +157,7 @@ namespace MiriDor.Calendar.Types
 		/// </summary>
 		[Description("Расписание работы в четверг ч., ScheduleDay")]
 		[RefreshProperties(RefreshProperties.All)]
-		[DefaultValue("9.00:18.00:0:75")]
+		[DefaultValue(typeof(ScheduleDayOptions), "9.00:18.00:0.75")]
 		[PropertyOrder(40)]
 		public ScheduleDayOptions Thursday
 		{
@@ -177,7 +177,7 @@ namespace MiriDor.Calendar.Types
 		/// </summary>
 		[Description("Расписание работы в пятницу ч., ScheduleDay")]
 		[RefreshProperties(RefreshProperties.All)]
-		[DefaultValue("9.00:16.75:0:75")]
+		[DefaultValue(typeof(ScheduleDayOptions), "9.00:16.75:0.75")]
 		[PropertyOrder(50)]
 		public ScheduleDayOptions Friday
 		{
@@ -197,7 +197,7 @@ namespace MiriDor.Calendar.Types
 		/// </summary>
 		[Description("Расписание работы в субботу ч., ScheduleDay")]
 		[RefreshProperties(RefreshProperties.All)]
-		[DefaultValue("0.00:0.00:0.00")]
+		[DefaultValue(typeof(ScheduleDayOptions), "0.00:0.00:0.00")]
 		[PropertyOrder(60)]
 		public ScheduleDayOptions Satuday
 		{
@@ -218,7 +218,7 @@ namespace MiriDor.Calendar.Types
 		[Description("Расписание работы в воскресенье ч., ScheduleDay")]
 		[RefreshProperties(RefreshProperties.All)]
 		[PropertyOrder(70)]
-		[DefaultValue("0.00:0.00:0.00")]
+		[DefaultValue(typeof(ScheduleDayOptions), "0.00:0.00:0.00")]
 		public ScheduleDayOptions Sunday
 		{
 			get

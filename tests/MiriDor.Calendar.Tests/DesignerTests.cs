@@ -80,6 +80,9 @@ public class DesignerTests
         Assert.Equal(8.25, RoundTrip(new ScheduleDayOptions(9, 18, .75)).TotalHours);
         var day = RoundTrip(new DateDay(23, 2, "День защитника"));
         Assert.Equal(("23.2", "День защитника"), (day.Code, day.Description));
+        var holidays = RoundTrip(new DayCollections(true));
+        Assert.Equal(14, holidays.Count);
+        Assert.True(holidays.ContainsKey("9.5"));
     }
 
     private static T RoundTrip<T>(T value)
@@ -96,8 +99,9 @@ public class DesignerTests
     [InlineData(Keys.Enter, 10)]
     public void TimeEditorClosesOnKeysAndEscapeRestores(Keys key, int hours)
     {
-        var service = new EditorService(field =>
+        var service = new EditorService(control =>
         {
+            var field = (TimeField)control;
             field.UpButton();
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(field, new object[] { new KeyEventArgs(key) });
@@ -107,12 +111,56 @@ public class DesignerTests
         Assert.Equal(1, service.Closed);
     }
 
-    private sealed class EditorService(Action<TimeField> edit) : IWindowsFormsEditorService, IServiceProvider
+    [Fact]
+    public void EditorsAreAttachedAndGiveWhatThePropertyTakes()
+    {
+        PropertyDescriptor start = TypeDescriptor.GetProperties(typeof(ScheduleDayOptions))["StartWork"];
+        Assert.IsType<ScheduleTimeEditor>(start.GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+        PropertyDescriptor month = TypeDescriptor.GetProperties(typeof(DateDay))["Month"];
+        Assert.IsType<MonthEditor>(month.GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+        Assert.Equal("May", month.Converter.ConvertToString(Months.May));
+        Assert.Equal(Months.March, new MonthEditor().EditValue(null, new EditorService(c => { }), Months.March));
+
+        var dayConverter = TypeDescriptor.GetConverter(typeof(DateDay));
+        Assert.True(dayConverter.CanConvertFrom(typeof(string)));
+        string text = dayConverter.ConvertToString(new DateDay(9, 5, "День победы"));
+        Assert.Equal("День победы", ((DateDay)dayConverter.ConvertFromString(text)).Description);
+        var timeConverter = TypeDescriptor.GetConverter(typeof(ScheduleTime));
+        Assert.Throws<NotSupportedException>(() => timeConverter.ConvertFromString("17:xx"));
+        Assert.Throws<NotSupportedException>(() => timeConverter.ConvertFromString("25:00"));
+    }
+
+    [Fact]
+    public void ResetRestoresTheDefaultDay()
+    {
+        var week = new ScheduleWeeks { Monday = new ScheduleDayOptions(10, 19, 1), Friday = new ScheduleDayOptions() };
+        PropertyDescriptorCollection days = TypeDescriptor.GetProperties(week);
+        Assert.True(days["Monday"].CanResetValue(week));
+        days["Monday"].ResetValue(week);
+        days["Friday"].ResetValue(week);
+        Assert.Equal((8.25, 7.0), (week.Monday.TotalHours, week.Friday.TotalHours));
+    }
+
+    [Fact]
+    public void HolidayDialogEditsCopiesUntilOk()
+    {
+        var holidays = new DayCollections(true);
+        var service = new EditorService(c => { }, dialog =>
+        {
+            ((CollectionDayEditor)dialog).EditValue.First(d => d.Code == "7.1").Day = 8;
+            return DialogResult.Cancel;
+        });
+        Assert.Same(holidays, new DaysEditor().EditValue(null, service, holidays));
+        Assert.True(holidays.ContainsKey("7.1"));
+        Assert.False(holidays.ContainsKey("8.1"));
+    }
+
+    private sealed class EditorService(Action<Control> edit, Func<Form, DialogResult> show = null) : IWindowsFormsEditorService, IServiceProvider
     {
         public int Closed;
         public object GetService(Type serviceType) => this;
         public void CloseDropDown() => Closed++;
-        public void DropDownControl(Control control) => edit((TimeField)control);
-        public DialogResult ShowDialog(Form dialog) => DialogResult.Cancel;
+        public void DropDownControl(Control control) => edit(control);
+        public DialogResult ShowDialog(Form dialog) => show?.Invoke(dialog) ?? DialogResult.Cancel;
     }
 }
