@@ -245,6 +245,12 @@ namespace MiriDor.Calendar.Controls
 
         private void ButtonSetLabourTime_Click(object sender, EventArgs e)
         {
+            // The typed schedule is checked, and refused as an empty holiday name is.
+            if (!GetLabourTime().IsCorrect)
+            {
+                f_End.LimeLight();
+                return;
+            }
             _WorkCalendar.SetLabourTime(dates, GetLabourTime());
             Hide();
         }
@@ -345,12 +351,12 @@ namespace MiriDor.Calendar.Controls
         }
 
         /// <summary>
-        /// Checks the schedule last loaded by SetScheduleDay, not the values now typed in.
-        /// Validation is never cancelled; the field is only highlighted.
+        /// Checks the schedule now typed in. Validation is never cancelled; the field is only
+        /// highlighted.
         /// </summary>
         private void TimeFiled_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (!_value.IsCorrect)
+            if (!GetLabourTime().IsCorrect)
                 ((TimeField)sender).LimeLight();
         }
 

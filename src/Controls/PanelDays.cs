@@ -274,14 +274,14 @@ namespace MiriDor.Calendar.Controls
                     {
                         descript = hDay.Description;
                         day.HighName = hDay.Description;
-                        // Walks back day by day to the nearest earlier day with default working
-                        // hours and marks it pre-holiday. The walk stops when it leaves the grid,
-                        // because Button returns null.
+                        // Walks back day by day, over days off and holidays, to the nearest earlier
+                        // working day and marks it pre-holiday. The walk stops when it leaves the
+                        // grid, because Button returns null.
                         DateTime pDate = day.Date.AddDays(-1);
                         ButtonDay preDay = Button(pDate);
                         while (preDay is not null)
                         {
-                            if (preDay.DefaultLabourTime.TotalHours > 0)
+                            if (preDay.DefaultLabourTime.TotalHours > 0 && !owner.HighDays.ContainsKey(DateDay.DateDayCode(pDate)))
                             {
                                 preDay.PreHoliday = true;
                                 Invoke(() => SetToolTip(preDay, preDay.Schedule.TotalHours.ToString("0.00")));

@@ -153,9 +153,9 @@ namespace MiriDor.Calendar.Controls
                                          #endregion
 
         /// <summary>
-        /// Выделенные дни календаря
+        /// Выделенные дни календаря, по порядку дат
         /// </summary>
-        public SortedDictionary<string, ButtonDay> selectedDays = new SortedDictionary<string, ButtonDay>();
+        public SortedDictionary<string, ButtonDay> selectedDays = new SortedDictionary<string, ButtonDay>(Comparer<string>.Create((x, y) => DateTime.Parse(x).CompareTo(DateTime.Parse(y))));
 
         #region Создание календаря
         public WorkCalendar()
@@ -425,6 +425,7 @@ namespace MiriDor.Calendar.Controls
                     selectedDays.Add(date.ToShortDateString(), b);
                     GetWorkTime(date.ToShortDateString());
                     b.Select();
+                    SetSelection();
                     return;
                 }
             }
@@ -453,9 +454,8 @@ namespace MiriDor.Calendar.Controls
                     }
                     else
                     {
-                        // The range starts from the last entry in key order, not the last day
-                        // clicked. Keys are short-date strings in the current culture, so their
-                        // order follows that string format. The loop steps one day at a time
+                        // The range starts from the latest selected day, not the last day clicked.
+                        // The loop steps one day at a time
                         // toward the clicked date and adds each day that is missing. Every date it
                         // passes must have a button in the panel.
                         DateTime Date = selectedDays.Values.Last().Date;
@@ -490,8 +490,8 @@ namespace MiriDor.Calendar.Controls
         /// </summary>
         private void SetSelection()
         {
-            // The first day is taken from key order. Month and Year come from WorkPeriod, not from
-            // that day. DayOfWeek is shifted by one, so Sunday is 1.
+            // The first day is the earliest selected date. Month and Year come from WorkPeriod, not
+            // from that day. DayOfWeek counts from 0 for Monday.
             SelectionDayChangedEventArgs e = new SelectionDayChangedEventArgs { Count = selectedDays.Count };
             if (e.Count == 0)
             {
@@ -508,8 +508,8 @@ namespace MiriDor.Calendar.Controls
                 e.FirstSelectedDay = date.Day;
                 e.Month = WorkPeriod.Month;
                 e.Year = WorkPeriod.Year;
-                e.DayOfWeek = (int)date.DayOfWeek + 1;
-                e.NameDay = DateAndTime.WeekdayName(e.DayOfWeek);
+                e.DayOfWeek = DateAndTime.Weekday(date) - 1;
+                e.NameDay = DateAndTime.WeekdayName(e.DayOfWeek + 1);
             };
             OnSelectionDayChange(e);
         }
@@ -522,7 +522,10 @@ namespace MiriDor.Calendar.Controls
             // The event fires only when something was actually selected. The hours label is reset
             // either way.
             int count = selectedDays.Count;
+            // The days that lose the selection are repainted, on the UI thread.
+            ButtonDay[] cleared = [.. selectedDays.Values];
             selectedDays.Clear();
+            Invoke(new MethodInvoker(() => Array.ForEach(cleared, b => b.Invalidate())));
             LabourTimeText = ".../...";
             if(count > 0)
             {
@@ -579,6 +582,8 @@ namespace MiriDor.Calendar.Controls
             // The new table replaces yearCalendar before the panel is refilled, so the grid reads
             // the rebuilt rows.
             this.dataSource.Tables.Add(yearCalendar);
+            // The mission and vacation days are read again, so those of the rebuilt year are gone.
+            FillCollections();
             Invoke(new MethodInvoker(() => 
             {
                 PanelDay.FillPanel(year, WorkPeriod.Month);
@@ -603,11 +608,13 @@ namespace MiriDor.Calendar.Controls
             }
             set
             {
-                // Setting null or the same instance is ignored. A new set triggers Refresh, which
-                // rebuilds the mission and holiday collections from every table in it.
+                // Setting null or the same instance is ignored. A new set takes the shown year's table
+                // from it and triggers Refresh, which rebuilds the mission and holiday collections
+                // from every table in it.
                 if (value != null && value != dataSource)
                 {
                     dataSource = value;
+                    GetCalendar(WorkPeriod.Year);
                     Refresh();
                 }
             }
@@ -624,7 +631,10 @@ namespace MiriDor.Calendar.Controls
             set {
                 if(value != null)
                 {
+                    // The collection event follows the new collection.
+                    missionDays.CollectionChange -= MissionDays_CollectionChange;
                     missionDays = value;
+                    missionDays.CollectionChange += MissionDays_CollectionChange;
                     OnMissionCollectionsChanged(new WorkPeriodEventArgs(this.WorkPeriod));
                 }
             } }
@@ -639,7 +649,9 @@ namespace MiriDor.Calendar.Controls
             {
                 if (value != null)
                 {
+                    workHoliday.CollectionChange -= WorkHoliday_CollectionChange;
                     workHoliday = value;
+                    workHoliday.CollectionChange += WorkHoliday_CollectionChange;
                     OnHolidaysCollectionsChanged(new WorkPeriodEventArgs(this.WorkPeriod));
                 }
             }
@@ -685,7 +697,15 @@ namespace MiriDor.Calendar.Controls
         public DayCollections HighDays
         {
             get { return highDays; }
-            set { if (value != null) highDays = value; }
+            set
+            {
+                if (value != null)
+                {
+                    highDays.CollectionChange -= HighDays_CollectionChange;
+                    highDays = value;
+                    highDays.CollectionChange += HighDays_CollectionChange;
+                }
+            }
         }
         /// <summary>
         ///  Заполняет по новой календарь
@@ -1041,6 +1061,11 @@ namespace MiriDor.Calendar.Controls
                 {
                     wp.PlaneWorkDayInMonth++;
                     wp.PlaneWorkHoursInMonth += tmpLabourTime;
+                    if (i <= 15)
+                    {
+                        wp.PlaneWorkDayTo15++;
+                        wp.PlaneWorkHoursTo15 += tmpLabourTime;
+                    }
                 };
                 switch (dayType)
                 {
@@ -1071,13 +1096,11 @@ namespace MiriDor.Calendar.Controls
                 WorkPeriodSet = true;
                 wp.WorkDayInMonth++;
                 wp.WorkHoursInMonth += tmpLabourTime;
-                // Days 1 to 15 also add to the "To15" counters. Planned hours before the 15th grow
-                // only for WorkDay rows, while the month plan grows for any day with hours.
+                // Days 1 to 15 also add to the actual "To15" counters; the plan's are counted above,
+                // as the month plan is.
                 if (i <= 15)
                 {
-                    wp.PlaneWorkDayTo15++;
                     wp.WorkDayTo15++;
-                    wp.PlaneWorkHoursTo15 += tmpLabourTime;
                     wp.WorkHoursTo15 += tmpLabourTime;
                 }
             }
@@ -1114,7 +1137,7 @@ namespace MiriDor.Calendar.Controls
             DataRow dr = yearCalendar.Rows.Find(DateKey);
             ButtonDay b = PanelDay.Button((string)dr["DateLine"]);
             b.Schedule = Value;
-            MeToolTip.SetToolTip(b, Value.WorkTime.ToShortTime());
+            PanelDay.SetToolTip(b, Value.WorkTime.ToShortTime());
             dr["StartWork"] = Value.StartWork.TotalHours;
             dr["EndWork"] = Value.EndWork.TotalHours;
             dr["StopOver"] = Value.StopOver.TotalHours;
@@ -1298,6 +1321,9 @@ namespace MiriDor.Calendar.Controls
         {
             DataRow dr = yearCalendar.Rows.Find(DateKey);
             ButtonDay b = PanelDay.Button((string)dr["DateLine"]);
+            // A high day keeps the zero schedule, as in a new year's table.
+            bool highDay = HighDays.Contains(b.Date);
+            if (highDay) Value = new ScheduleDayOptions();
             b.Schedule = Value;
             // A day with hours that would otherwise be NoWorkDay becomes a WorkDay. Mission and
             // holiday types are passed through unchanged at this step.
@@ -1306,7 +1332,7 @@ namespace MiriDor.Calendar.Controls
                 type = DayType.WorkDay;
             }
             b.TypeDay = type;
-            MeToolTip.SetToolTip(b, Value.WorkTime.ToShortTime());
+            PanelDay.SetToolTip(b, Value.WorkTime.ToShortTime());
             dr["StartWork"] = Value.StartWork.TotalHours;
             dr["EndWork"] = Value.EndWork.TotalHours;
             dr["StopOver"] = Value.StopOver.TotalHours;
@@ -1323,7 +1349,7 @@ namespace MiriDor.Calendar.Controls
             // Otherwise the day is 1 when the button's labour time is defined, and 0 when it is
             // not. The switch above acts on the type set just before it, so a mission or holiday
             // day leaves its collection before being turned into a plain day.
-            b.TypeDay = (DayType)((HighDays.Contains(new DateDay(b.DateKey)))? 0:  (b.LabourTime.IsDefine())?1:0);
+            b.TypeDay = (DayType)(highDay? 0:  (b.LabourTime.IsDefine())?1:0);
             dr["DayType"] = (int)b.TypeDay;
             b.Invalidate();
         }
@@ -1611,8 +1637,7 @@ namespace MiriDor.Calendar.Controls
             {
                 ButtonDay tmp;
                 DateTime tmpDate;
-                // "First" and "last" follow the key order of the short-date strings, not the order
-                // of the dates.
+                // "First" and "last" are the earliest and the latest selected dates.
                 string first = selectedDays.Keys.First();
                 string last = selectedDays.Keys.Last();
                 switch (keydata)
@@ -1620,41 +1645,27 @@ namespace MiriDor.Calendar.Controls
                     case Keys.Left:
                         tmp = PanelDay.Button(first);
                         tmpDate = tmp.Date.AddDays(-1d);
-                        // When the target day is not in the grid, the calendar moves to the
-                        // adjacent month before looking for the button again.
-                        if (!PanelDay.TryGetButton(tmpDate, out ButtonDay link))
-                            FillPeriod(-1);
-                        PanelDay.TryGetButton(tmpDate, out b);
                         break;
                     case Keys.Right:
                         PanelDay.TryGetButton(last, out tmp);
                         tmpDate = tmp.Date.AddDays(1);
-                        if(!PanelDay.TryGetButton(tmpDate, out b))
-                        {
-                            FillPeriod(1);
-                            PanelDay.TryGetButton(tmpDate, out b);
-                        }
                         break;
-
                     case Keys.Up:
                         PanelDay.TryGetButton(first, out tmp);
                         tmpDate = tmp.Date.AddDays(-7);
-                        if (!PanelDay.TryGetButton(tmpDate, out b))
-                        {
-                            FillPeriod(-1);
-                            PanelDay.TryGetButton(tmpDate, out b);
-                        }
                         break;
-                    case Keys.Down:
+                    default:
                         PanelDay.TryGetButton(last, out tmp);
                         tmpDate = tmp.Date.AddDays(7);
-                        if (!PanelDay.TryGetButton(tmpDate, out b))
-                        {
-                            FillPeriod(1);
-                            PanelDay.TryGetButton(tmpDate, out b);
-                        }
                         break;
                 }
+                // A day of another month is selected as a click on it selects it: the calendar
+                // moves to that month first, and a cancelled move selects nothing.
+                if (tmpDate.Month != WorkPeriod.Month || tmpDate.Year != WorkPeriod.Year)
+                {
+                    if (!SetPeriod(tmpDate)) return;
+                }
+                PanelDay.TryGetButton(tmpDate, out b);
                 if (b != null)
                 {
                     // Arrow moves collapse the selection to the single target day.
@@ -1663,6 +1674,7 @@ namespace MiriDor.Calendar.Controls
                     GetWorkTime(b.DateKey);
                     b.Select();
                     Refresh();
+                    SetSelection();
                 }
             }
         }

@@ -83,6 +83,8 @@ public class WorkCalendarTests
         Until(() => calendar.TargetMonth() == 1);
         Assert.Equal(2027, calendar.TargetYear());
         Assert.Equal(DayType.NoWorkDay, Days.Button(new DateTime(2027, 1, 4)).TypeDay);
+        // A holiday is nobody's pre-holiday: the walk goes on to the working day before the run.
+        Assert.Equal(new[] { 31 }, Days.Values.Where(b => b.PreHoliday).Select(b => b.Date.Day).ToArray());
         Assert.Equal(calendar.PeriodAsString(), Find<Button>(calendar, "Period").Text);
 
         Find<Button>(calendar, "Period").PerformClick();
@@ -117,6 +119,7 @@ public class WorkCalendarTests
         Day(4).PerformClick();
         Assert.Equal(new[] { Day(4).DateKey }, calendar.selectedDays.Keys.ToArray());
         Assert.Equal((1, 4, 12), (last.Count, last.FirstSelectedDay, last.Month));
+        Assert.Equal((4, System.Globalization.DateTimeFormatInfo.CurrentInfo.GetDayName(DayOfWeek.Friday)), (last.DayOfWeek, last.NameDay));
         Assert.Equal($"{7:0.00}/{7:0.00}", hours.Text);
 
         Assert.True(calendar.Key(Keys.Right));
@@ -132,6 +135,34 @@ public class WorkCalendarTests
         Days.Button(new DateTime(2027, 1, 8)).PerformClick();
         Assert.Equal(1, calendar.TargetMonth());
         Assert.Equal(new[] { new DateTime(2027, 1, 8).ToShortDateString() }, calendar.selectedDays.Keys.ToArray());
+        Assert.Equal((1, 8, 1), (last.Count, last.FirstSelectedDay, last.Month));
+
+        // The first selected day goes by date, not by the text of the keys.
+        calendar.SetPeriod(2026, 3);
+        Find<Button>(calendar, "ButtonWeekDay1").PerformClick();
+        Assert.Equal((5, 2, 0), (last.Count, last.FirstSelectedDay, last.DayOfWeek));
+    }
+
+    [Fact]
+    public void ArrowKeysCrossTheMonthEdge()
+    {
+        using var host = Show();
+        SelectionDayChangedEventArgs last = null;
+        calendar.SelectionDayChange += (s, e) => last = e;
+        Day(31).PerformClick();
+        calendar.Key(Keys.Right);
+        Assert.Equal((2027, 1), (calendar.TargetYear(), calendar.TargetMonth()));
+        Assert.Equal(new[] { new DateTime(2027, 1, 1).ToShortDateString() }, calendar.selectedDays.Keys.ToArray());
+        Assert.Equal((1, 1), (last.FirstSelectedDay, last.Month));
+        Assert.Equal($"{7:0.00}/{0:0.00}", Find<Label>(calendar, "WorkTime").Text);
+        calendar.Key(Keys.Up);
+        Assert.Equal((2026, 12), (calendar.TargetYear(), calendar.TargetMonth()));
+        Assert.Equal(new[] { Day(25).DateKey }, calendar.selectedDays.Keys.ToArray());
+        calendar.SetPeriod(2026, 11);
+        Days.Button(new DateTime(2026, 11, 26)).PerformClick();
+        calendar.Key(Keys.Down);
+        Assert.Equal(12, calendar.TargetMonth());
+        Assert.Equal(new[] { Day(3).DateKey }, calendar.selectedDays.Keys.ToArray());
     }
 
     [Fact]
@@ -155,6 +186,19 @@ public class WorkCalendarTests
         Assert.Equal((10d, 19d, 1d, 1), ((double)Row(22)["StartWork"], (double)Row(22)["EndWork"], (double)Row(22)["StopOver"], (int)Row(22)["DayType"]));
         Assert.Equal(8, Day(22).Schedule.TotalHours);
         Assert.Equal($"23/{184.5}", plan.Text);
+        // The day has one tooltip, with its current text.
+        string Tip(Type type, object owner, string field) => ((ToolTip)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).GetToolTip(Day(22));
+        Assert.Equal(("08:00", ""), (Tip(typeof(PanelDays), Days, "buttonsToolTip"), Tip(typeof(WorkCalendar), calendar, "MeToolTip")));
+
+        // A typed schedule that ends before it starts is refused.
+        Day(21).PerformClick();
+        RightClick(Day(21));
+        Find<TimeField>(calendar.panelCustom, "f_Start").Value = new ScheduleTime(18, 0, 0);
+        Find<TimeField>(calendar.panelCustom, "f_End").Value = new ScheduleTime(9, 0, 0);
+        PanelButton("ButtonSetLabourTime");
+        Assert.True(calendar.panelCustom.Visible);
+        Assert.Equal(9d, (double)Row(21)["StartWork"]);
+        calendar.CloseDropDown();
 
         Day(23).PerformClick();
         RightClick(Day(23));
@@ -210,9 +254,40 @@ public class WorkCalendarTests
 
         Day(8).PerformClick();
         calendar.Key(Keys.Delete);
+        calendar.SetMissions(new() { new DateTime(2026, 12, 9) });
+        calendar.SetWorkHollidays(new() { new DateTime(2026, 12, 10) });
         Find<Button>(calendar, "Period").ContextMenuStrip.Items["menuItemResetAll"].PerformClick();
         Assert.Equal((DayType.WorkDay, 1), (Day(8).TypeDay, (int)Row(8)["DayType"]));
+        Assert.Equal((DayType.WorkDay, DayType.WorkDay), (Day(9).TypeDay, Day(10).TypeDay));
+        Assert.Empty(calendar.MissionDays);
+        Assert.Empty(calendar.WorkHoliday);
         Assert.Equal($"23/{184.75}", Find<Label>(calendar, "Plane_IGRV").Text);
+        Assert.Equal($"23/{184.75}", Find<Label>(calendar, "Actual_IGRV").Text);
+
+        // Escape on a holiday keeps it a holiday with no hours.
+        calendar.SetPeriod(2027, 1);
+        string plan = Find<Label>(calendar, "Plane_IGRV").Text;
+        Days.Button(new DateTime(2027, 1, 7)).PerformClick();
+        calendar.Key(Keys.Escape);
+        Assert.Equal((DayType.NoWorkDay, true), (Days.Button(new DateTime(2027, 1, 7)).TypeDay, Days.Button(new DateTime(2027, 1, 7)).HighDay));
+        Assert.Equal(plan, Find<Label>(calendar, "Plane_IGRV").Text);
+    }
+
+    [Fact]
+    public void EventsFollowCollectionsGivenToTheSetters()
+    {
+        using var host = Show();
+        int missions = 0, highDays = 0;
+        calendar.MissionCollectionsChanged += (s, e) => missions++;
+        calendar.HighDaysCollectionsChanged += (s, e) => highDays++;
+        var newMissions = new DateCollections();
+        var newHighDays = new DayCollections();
+        calendar.MissionDays = newMissions;
+        calendar.HighDays = newHighDays;
+        missions = highDays = 0;
+        newMissions.Add(new DateTime(2026, 12, 9));
+        newHighDays.Add("9.12.Новый");
+        Assert.Equal((1, 1), (missions, highDays));
     }
 
     [Fact]
@@ -231,6 +306,7 @@ public class WorkCalendarTests
         Assert.Equal((2, 2, 1), (stat.MissionDayInMonth, stat.MissionDayTo15, stat.HolidaysInMonth));
         Assert.Equal((20, 160d), (stat.WorkDayInMonth, stat.WorkHoursInMonth));
         Assert.Equal(184.75, stat.PlaneWorkHoursInMonth);
+        Assert.Equal((11, 88.25), (stat.PlaneWorkDayTo15, stat.PlaneWorkHoursTo15));
         Assert.Equal(new[] { 48.25, 111.75 }, stat.WorkTimePeriods);
 
         // A calendar given the saved data set reads the same days and figures.
@@ -242,5 +318,10 @@ public class WorkCalendarTests
         Assert.Contains(new DateTime(2026, 12, 10), copy.MissionDays);
         Assert.Equal(160d, copy.GetTotalWorkTimeInMonth(2026, 12).WorkHoursInMonth);
         Assert.Equal(DayType.Holiday, copy.Controls.OfType<PanelDays>().Single().Button(new DateTime(2026, 12, 28)).TypeDay);
+
+        // A new set given to a calendar that shows a month replaces its year.
+        calendar.DataSource = new DataSet();
+        Assert.Equal((23, 184.75), (calendar.WorkPeriod.Statistic.WorkDayInMonth, calendar.WorkPeriod.Statistic.WorkHoursInMonth));
+        Assert.Equal(DayType.WorkDay, Day(9).TypeDay);
     }
 }
