@@ -246,12 +246,13 @@ namespace MiriDor.Calendar.Controls
         private void ButtonSetLabourTime_Click(object sender, EventArgs e)
         {
             // The typed schedule is checked, and refused as an empty holiday name is.
-            if (!GetLabourTime().IsCorrect)
+            ScheduleDayOptions typed = GetLabourTime();
+            if (!typed.IsCorrect)
             {
                 f_End.LimeLight();
                 return;
             }
-            _WorkCalendar.SetLabourTime(dates, GetLabourTime());
+            _WorkCalendar.SetLabourTime(dates, typed);
             Hide();
         }
 
@@ -275,10 +276,8 @@ namespace MiriDor.Calendar.Controls
             return new ScheduleDayOptions(st, et, sp);
         }
 
-        ScheduleDayOptions _value;
         private void SetScheduleDay(ScheduleDayOptions Value)
         {
-            _value = Value;
             f_Start.Value = Value.StartWork;
             f_End.Value = Value.EndWork;
             f_Stop.Value = Value.StopOver;
