@@ -379,7 +379,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		case Keys.Escape:
 			WmKillFocus();
 			e.Handled = true;
-			return;
+			break;
 		case Keys.Left:
 			SelectionBackward();
 			e.Handled = true;

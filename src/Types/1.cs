@@ -348,8 +348,6 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
     private ScheduleTime end;
     private ScheduleTime over;
 
-    private ScheduleTime workTime;
-
     /// <summary>
     /// A zero schedule: start, end and break at 00:00, so no work time.
     /// </summary>
@@ -361,8 +359,6 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
         start = new ScheduleTime(parameters[0]);
         end = new ScheduleTime(parameters[1]);
         over = new ScheduleTime(parameters[2]);
-        // Work time is end minus break minus start, e.g. 8.0, 17.0 and 1.0 give 8 hours.
-        workTime = new ScheduleTime(end.ToTimeSpan() - over.ToTimeSpan() - start.ToTimeSpan());
     }
 
     public ScheduleDayOptions(double start, double end, double stop)
@@ -373,8 +369,6 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
         this.start = start;
         this.end = end;
         over = stop;
-
-        workTime = new ScheduleTime(this.end.ToTimeSpan() - over.ToTimeSpan() - this.start.ToTimeSpan());
     }
 
     // десериализация
@@ -383,9 +377,8 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
         start = (ScheduleTime)info.GetValue("start", typeof(ScheduleTime));
         end = (ScheduleTime)info.GetValue("end", typeof(ScheduleTime));
         over = (ScheduleTime)info.GetValue("over", typeof(ScheduleTime));
-        // Work time is not serialized; it is rebuilt from the three stored settings, so the stored
+        // Work time is not serialized; it is counted from the three stored settings, so the stored
         // form holds only "start", "end" and "over".
-        workTime = new ScheduleTime(end.ToTimeSpan() - over.ToTimeSpan() - start.ToTimeSpan());
     }
 
     /// <summary>
@@ -405,7 +398,7 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
     public ScheduleTime StartWork
     {
         readonly get => start;
-        set { start = value; SetWorkTime(); }
+        set { start = value; }
     }
 
     [PropertyOrder(20)]
@@ -415,7 +408,7 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
     public ScheduleTime EndWork
     {
         readonly get => end;
-        set { end = value; SetWorkTime(); }
+        set { end = value; }
     }
 
     [PropertyOrder(30)]
@@ -425,7 +418,7 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
     public ScheduleTime StopOver
     {
         readonly get => over;
-        set { over = value; SetWorkTime(); }
+        set { over = value; }
     }
 
     [PropertyOrder(40)]
@@ -436,7 +429,11 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
     [RefreshProperties(RefreshProperties.All)]
     public readonly double TotalHours => WorkTime.TotalHours;
 
-    internal readonly ScheduleTime WorkTime => workTime;
+    /// <summary>
+    /// Work time is end minus break minus start, e.g. 8.0, 17.0 and 1.0 give 8 hours. It is counted
+    /// on each read, so a time changed in place, as a sub-row of the property grid does, counts too.
+    /// </summary>
+    internal readonly ScheduleTime WorkTime => new(end.ToTimeSpan() - over.ToTimeSpan() - start.ToTimeSpan());
 
     [PropertyOrder(60)]
     [RefreshProperties(RefreshProperties.All)]
@@ -459,15 +456,8 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
         AddTime(param, new TimeSpan(hours, minutes, seconds));
     }
 
-    private void SetWorkTime()
-    {
-        // A new object, so a copy of this struct keeps its own work time.
-        workTime = new ScheduleTime(end.ToTimeSpan() - over.ToTimeSpan() - start.ToTimeSpan());
-    }
-
     /// <summary>
-    /// Adds the span to one of the three settings and recomputes the work time; any other
-    /// ScheduleParam value changes nothing.
+    /// Adds the span to one of the three settings; any other ScheduleParam value changes nothing.
     /// </summary>
     public void AddTime(ScheduleParam param, TimeSpan time)
     {
@@ -478,7 +468,6 @@ public struct ScheduleDayOptions : IEquatable<ScheduleDayOptions>, ISerializable
             case ScheduleParam.StopOver: over = over.AddTime(time); break;
             default: return;
         }
-        SetWorkTime();
     }
 
     /// <summary>

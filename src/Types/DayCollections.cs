@@ -138,7 +138,7 @@ namespace MiriDor.Calendar.Types
 		{
 			DateDay[] days = ToArray();
 			Array.Sort(days);
-			Clear();
+			base.Clear();
 			base.UnionWith(days);
 			OnCollectionChange(new EventArgs());
 		}

@@ -108,7 +108,7 @@ namespace MiriDor.Calendar.Types
 
 			set
 			{
-				weeks[1] = value;
+				weeks[1] = OwnTimes(value);
 			}
 		}
 
@@ -128,7 +128,7 @@ namespace MiriDor.Calendar.Types
 
 			set
 			{
-				weeks[2] = value;
+				weeks[2] = OwnTimes(value);
 			}
 		}
 
@@ -148,7 +148,7 @@ namespace MiriDor.Calendar.Types
 
 			set
 			{
-				weeks[3] = value;
+				weeks[3] = OwnTimes(value);
 			}
 		}
 
@@ -168,7 +168,7 @@ namespace MiriDor.Calendar.Types
 
 			set
 			{
-				weeks[4] = value;
+				weeks[4] = OwnTimes(value);
 			}
 		}
 
@@ -188,7 +188,7 @@ namespace MiriDor.Calendar.Types
 
 			set
 			{
-				weeks[5] = value;
+				weeks[5] = OwnTimes(value);
 			}
 		}
 
@@ -208,7 +208,7 @@ namespace MiriDor.Calendar.Types
 
 			set
 			{
-				weeks[6] = value;
+				weeks[6] = OwnTimes(value);
 			}
 		}
 
@@ -228,9 +228,16 @@ namespace MiriDor.Calendar.Types
 
 			set
 			{
-				weeks[0] = value;
+				weeks[0] = OwnTimes(value);
 			}
 		}
+
+		/// <summary>
+		/// A day set here gets its own times, so a sub-row edit in place never changes the day it
+		/// came from, such as the DefaultValue that Reset hands in.
+		/// </summary>
+		private static ScheduleDayOptions OwnTimes(ScheduleDayOptions day) =>
+			new(new ScheduleTime(day.StartWork), new ScheduleTime(day.EndWork), new ScheduleTime(day.StopOver));
 
 		/// <summary>
 		/// Конвератирует ScheduleWeeks в массив ScheduleDayOptions

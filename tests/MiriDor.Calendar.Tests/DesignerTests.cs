@@ -103,8 +103,9 @@ public class DesignerTests
         {
             var field = (TimeField)control;
             field.UpButton();
+            // The key goes in as a pressed key does: through the field's edit box.
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(field, new object[] { new KeyEventArgs(key) });
+                .Invoke(field.Controls.OfType<TextBox>().Single(), new object[] { new KeyEventArgs(key) });
         });
         var result = (ScheduleTime)new ScheduleTimeEditor().EditValue(null, service, new ScheduleTime(9, 0, 0));
         Assert.Equal(hours, result.Hours);
@@ -139,6 +140,11 @@ public class DesignerTests
         days["Monday"].ResetValue(week);
         days["Friday"].ResetValue(week);
         Assert.Equal((8.25, 7.0), (week.Monday.TotalHours, week.Friday.TotalHours));
+        // A sub-row edit after Reset leaves the default as it was.
+        week.Monday.StartWork.Hours = 11;
+        days["Monday"].ResetValue(week);
+        Assert.Equal(9, week.Monday.StartWork.Hours);
+        Assert.False(days["Monday"].ShouldSerializeValue(new ScheduleWeeks()));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
@@ -110,6 +111,9 @@ public class ScheduleDayOptionsTests
         Assert.False(new ScheduleDayOptions(17, 8, 0).IsCorrect);
         day.StartWork = new ScheduleTime(10, 0, 0);
         Assert.Equal(7.25, day.TotalHours);
+        // A time changed in place, as a sub-row of the property grid does, counts too.
+        day.StartWork.Hours = 11;
+        Assert.Equal((6.25, "06:15:00"), (day.TotalHours, day.LabourTime));
         Assert.Equal(8.75, ScheduleDayOptions.GetLabourTime(8, 17.5, 0.75));
     }
 
@@ -318,8 +322,11 @@ public class DayCollectionsTests
         Assert.Throws<Exception>(() => days.ElementAt(0).Day = 2);
         // A day the set does not hold is taken.
         days.Add("15.7.x");
+        var countsSeen = new List<int>();
+        days.CollectionChange += (s, e) => countsSeen.Add(days.Count);
         days["15.7"].Day = 20;
         Assert.Equal(new[] { "1.1", "2.1", "20.7" }, days.Select(d => d.Code).ToArray());
+        Assert.Equal(new[] { 3 }, countsSeen);
     }
 
     [Fact]
