@@ -27,6 +27,7 @@ namespace MiriDor.Calendar.Controls
             try
             {
                 if (disposing && components != null) components.Dispose();
+                if (disposing) FDateDay?.Dispose();
             }
             finally
             {

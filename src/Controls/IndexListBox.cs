@@ -55,14 +55,15 @@ public class IndexListBox : ListBox
         // A selected row gets a dark number box so the highlight text colour stays readable on it.
         if (e.ForeColor == SystemColors.HighlightText) c = SystemColors.ControlDarkDark;
 
+        using SolidBrush back = new(c), fore = new(e.ForeColor);
         e.Graphics.FillRectangle(
-            new SolidBrush(c),
+            back,
             new Rectangle(0, e.Bounds.Y, w, e.Bounds.Height));
         ControlPaint.DrawBorder3D(e.Graphics,
             new Rectangle(0, e.Bounds.Y, w, e.Bounds.Height),
             Border3DStyle.Raised);
         e.Graphics.DrawString(e.Index.ToString(), e.Font,
-            new SolidBrush(e.ForeColor),
+            fore,
             new Rectangle(-1, e.Bounds.Y + 3, w, e.Bounds.Height - 2),
             sf
             );
@@ -70,7 +71,7 @@ public class IndexListBox : ListBox
         RectangleF r;
         r = new RectangleF(e.Bounds.X + w + 2, e.Bounds.Y + 3, e.Bounds.Width - w - 4, e.Bounds.Height - 6);
         e.Graphics.DrawString(Items[e.Index].ToString(), e.Font,
-            new SolidBrush(e.ForeColor),
+            fore,
             r,
             sf
             );

@@ -33,8 +33,7 @@ namespace MiriDor.Calendar.Controls
         }
 
         /// <summary>
-        /// Disposes the tooltip through the components container. The timer is not in that
-        /// container.
+        /// Disposes the tooltip and the timer through the components container.
         /// </summary>
         [System.Diagnostics.DebuggerNonUserCode]
         protected override void Dispose(bool disposing)
@@ -57,7 +56,7 @@ namespace MiriDor.Calendar.Controls
             buttonsToolTip.Popup += new PopupEventHandler(ButtonsToolTip_Popup);
             // The timer forces a repaint once a tooltip should have auto-hidden, so stale tooltip
             // drawing is cleared.
-            popTime = new Timer();
+            popTime = new Timer(components);
             popTime.Tick += new EventHandler(PopTime_Tick);
             // Ids run from 1 to 42 and match positions in buttonCollections, which ButtonOf relies
             // on.

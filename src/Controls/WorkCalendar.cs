@@ -380,7 +380,7 @@ namespace MiriDor.Calendar.Controls
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        internal async void ButtonMonth_Click(object sender, EventArgs e)
+        internal void ButtonMonth_Click(object sender, EventArgs e)
         {
             PeriodMonth = true;
             PanelDay.Visible     = true;
@@ -394,9 +394,8 @@ namespace MiriDor.Calendar.Controls
             int month = (int)((Button)sender).Tag;
             this.Focus();
             Refresh();
-            // SetPeriod runs on a pool thread. Its UI work goes through Invoke, so the control's
-            // handle has to exist before this is called.
-            await Task.Run(() => SetPeriod(year, month));
+            // SetPeriod runs on the form's thread, so its events reach handlers there.
+            SetPeriod(year, month);
         }
 
 
@@ -456,12 +455,13 @@ namespace MiriDor.Calendar.Controls
                     {
                         // The range starts from the latest selected day, not the last day clicked.
                         // The loop steps one day at a time
-                        // toward the clicked date and adds each day that is missing. Every date it
-                        // passes must have a button in the panel.
+                        // toward the clicked date and adds each day that is missing; a click on
+                        // that day itself adds nothing. Every date it passes must have a button in
+                        // the panel.
                         DateTime Date = selectedDays.Values.Last().Date;
                         int interval = 1;
                         if (Date > button.Date) interval = -1;
-                        do
+                        while (Date != button.Date)
                         {
                             Date = Date.AddDays(interval);
                             if (!selectedDays.ContainsKey(Date.ToShortDateString()))
@@ -469,7 +469,7 @@ namespace MiriDor.Calendar.Controls
                                 ButtonDay b = PanelDay.Button(Date);
                                 selectedDays.Add(b.DateKey, b);
                             }
-                        } while (Date != button.Date);
+                        }
                         SetSelectedLabourTime();
                         foreach (ButtonDay control in PanelDay.Controls) control.Invalidate();
                     }
@@ -732,8 +732,8 @@ namespace MiriDor.Calendar.Controls
             missionDays.Clear();
             workHoliday.Clear();
             // Every table in the set is read, so these collections hold dates from all loaded
-            // years, not only the current one.
-            foreach(DataTable dt in dataSource.Tables)
+            // years, not only the current one. DataSource creates the set when none is there yet.
+            foreach(DataTable dt in DataSource.Tables)
             {
                 foreach (DataRow row in dt.Rows)
                 {
@@ -1524,7 +1524,7 @@ namespace MiriDor.Calendar.Controls
         /// перемещает год, месяц
         /// </summary>
         /// <param name="Increment"></param>
-        private async void FillPeriod(int Increment)
+        private void FillPeriod(int Increment)
         {
             ClearSelection();
             if (PanelWeekDay.Enabled)
@@ -1533,7 +1533,7 @@ namespace MiriDor.Calendar.Controls
                 {
                     DateTime newMonth = new DateTime(WorkPeriod.Year, WorkPeriod.Month, 1);
                     DateTime tmpMonth = newMonth.AddMonths(Increment);
-                    await Task.Run(() => SetPeriod(tmpMonth.Year, tmpMonth.Month));
+                    SetPeriod(tmpMonth.Year, tmpMonth.Month);
                 }
                 else
                 {
@@ -1551,7 +1551,7 @@ namespace MiriDor.Calendar.Controls
                 // either arrow jumps to the current month.
                 int year = DateTime.Now.Year;
                 int month = DateTime.Now.Month;
-                await Task.Run(() => SetPeriod(year, month));
+                SetPeriod(year, month);
             }
         }
         public string PeriodAsString() => new MonthDate (WorkPeriod.Year,WorkPeriod.Month).ToString() ;

@@ -79,8 +79,13 @@ public class WorkCalendarTests
         Assert.Null(Days.ButtonOf(43));
         Assert.Null(Days.ButtonOf(0));
 
+        // The buttons move the month on the form's own thread.
+        int uiThread = Thread.CurrentThread.ManagedThreadId;
+        bool offThread = false;
+        calendar.BeforeWorkPeriodChanged += (s, e) => offThread |= Thread.CurrentThread.ManagedThreadId != uiThread;
         Find<Button>(calendar, "ButtonNext").PerformClick();
         Until(() => calendar.TargetMonth() == 1);
+        Assert.False(offThread);
         Assert.Equal(2027, calendar.TargetYear());
         Assert.Equal(DayType.NoWorkDay, Days.Button(new DateTime(2027, 1, 4)).TypeDay);
         // A holiday is nobody's pre-holiday: the walk goes on to the working day before the run.
@@ -93,6 +98,14 @@ public class WorkCalendarTests
         Until(() => calendar.TargetMonth() == 3);
         Assert.False(calendar.Controls.OfType<PanelMonths>().Single().Visible);
         Assert.True(Days.Visible);
+
+        // A calendar that shows no month yet takes the month picked.
+        var fresh = new WorkCalendar();
+        using var freshHost = new Host(fresh);
+        Find<Button>(fresh, "Period").PerformClick();
+        Find<Button>(fresh, "Month3").PerformClick();
+        Until(() => fresh.TargetMonth() == 3);
+        Assert.Equal(DateTime.Now.Year, fresh.TargetYear());
     }
 
     [Fact]
