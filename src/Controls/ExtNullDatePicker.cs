@@ -175,8 +175,9 @@ public class ExtNullDatePicker : DateTimePicker
             case Keys.V:
                 if (ModifierKeys == Keys.Control)
                 {
-                    // Text that does not parse as a date is ignored and the value stays as it was.
-                    if (DateTime.TryParse(Clipboard.GetText(), out var v2))
+                    // Text that does not parse as a date, or a date outside MinDate..MaxDate, is
+                    // ignored and the value stays as it was.
+                    if (DateTime.TryParse(Clipboard.GetText(), out var v2) && v2.Between(MinDate, MaxDate))
                     {
                         Value = v2;
                     }
@@ -235,7 +236,7 @@ public class ExtNullDatePicker : DateTimePicker
     /// <summary>
     /// Indicates the border color when the control is focused.
     /// </summary>
-    [DefaultValue(typeof(Color), "RoyalBlue")]
+    [DefaultValue(typeof(Color), "DeepSkyBlue")]
     public Color BorderColor
     {
         get => borderColor;
@@ -431,19 +432,27 @@ public class ExtNullDatePicker : DateTimePicker
             DateTime? lastValue = value;
             DateTime? oldValue = thisValue;
             isInnerChange = true;
-            if (lastValue != null)
+            // A date the native control refuses (outside MinDate..MaxDate) throws there and leaves
+            // the value as it was.
+            try
             {
-                thisValue = value;
-                base.Value = thisValue.Value;
+                if (lastValue != null)
+                {
+                    base.Value = lastValue.Value;
+                    thisValue = value;
+                }
+                else
+                {
+                    // The native control cannot hold no date, so it is given today's date while
+                    // thisValue marks the picker as empty.
+                    base.Value = DateTime.Now;
+                    thisValue = null;
+                }
             }
-            else
+            finally
             {
-                thisValue = null;
-                // The native control cannot hold no date, so it is given today's date while
-                // thisValue marks the picker as empty.
-                base.Value = DateTime.Now;
+                isInnerChange = false;
             }
-            isInnerChange = false;
             bool isValueNull = false;
             if (oldValue != null && thisValue == null)
             {

@@ -401,7 +401,7 @@ namespace MiriDor.Calendar.Controls
 
         private void DrawComboDropDown(Graphics g, Rectangle dropDownRect)
         {
-            Brush arrowBrush = Enabled ? (Brush)new SolidBrush(ForeColor) : SystemBrushes.ControlDark;
+            using SolidBrush arrowBrush = new(Enabled ? ForeColor : SystemColors.ControlDark);
 
             // The button background is placed from Width and Height, not from dropDownRect, and is
             // inset by 1 pixel on each side.
@@ -439,24 +439,24 @@ namespace MiriDor.Calendar.Controls
             {
                 case BorderStyle.FixedSingle:
                     {
-                        ControlPaint.DrawBorder3D(e.Graphics, e.ClipRectangle, Border3DStyle.Flat);
+                        ControlPaint.DrawBorder3D(e.Graphics, ClientRectangle, Border3DStyle.Flat);
                         break;
                     }
                 case BorderStyle.Fixed3D:
                     {
-                        ControlPaint.DrawBorder3D(e.Graphics, e.ClipRectangle, Border3DStyle.SunkenOuter);
+                        ControlPaint.DrawBorder3D(e.Graphics, ClientRectangle, Border3DStyle.SunkenOuter);
                         break;
                     }
             }
 
             if (DesignMode && Focused)
             {
-                ControlPaint.DrawFocusRectangle(e.Graphics, e.ClipRectangle);
+                ControlPaint.DrawFocusRectangle(e.Graphics, ClientRectangle);
             }
 
-            // The text area is the clip rectangle inset by 1 pixel, with the button's width
-            // (Height) removed from the right.
-            Rectangle rect = e.ClipRectangle;
+            // The text area is the client rectangle inset by 1 pixel, with the button's width
+            // (Height) removed from the right, whatever part of it is repainted.
+            Rectangle rect = ClientRectangle;
             rect.Inflate(-1, -1);
             rect.Width -= Height;
             // Disabled text uses a very light tint of ForeColor. This brush is created on every
@@ -673,6 +673,7 @@ namespace MiriDor.Calendar.Controls
         private void StopAcceleration()
         {
             accelerationsCurrentIndex = -1;
+            buttonPressedStartTime = InvalidValue;
         }
 
         private void SetNextAcceleration()
@@ -690,9 +691,10 @@ namespace MiriDor.Calendar.Controls
                 long tmpVal = 10000000 * Accelerations[accelerationsCurrentIndex + 1].Seconds;//10000000 one second
                 if (diff > tmpVal)
                 {
-                    // The timer restarts only once the held time passes the next step's threshold,
-                    // so each step is measured from the last restart.
+                    // The timer restarts and the next step is taken only once the held time passes
+                    // that step's threshold, so each step is measured from the last restart.
                     buttonPressedStartTime = curTime;
+                    accelerationsCurrentIndex++;
                 }
             }
         }

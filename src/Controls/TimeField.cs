@@ -113,6 +113,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 				_value.PropertyChanged += PropertyChanged;
 				currentValueChanged = true;
 				UpdateEditText();
+				OnValueChanged(EventArgs.Empty);
 			}
 		}
 	}

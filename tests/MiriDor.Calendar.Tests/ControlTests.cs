@@ -33,6 +33,8 @@ public class MonthNavigatorTests
             OnKeyDown(e);
             return input && e.Handled;
         }
+
+        public void Repaint(Graphics g, Rectangle clip) => OnPaint(new PaintEventArgs(g, clip));
     }
 
     [Fact]
@@ -65,6 +67,28 @@ public class MonthNavigatorTests
         Assert.True(navigator.Press(Keys.Left));
         Assert.True(navigator.Press(Keys.Right));
         Assert.True(navigator.IsEmpty);
+    }
+
+    [Fact]
+    public void APartialRepaintDrawsWhatTheWholeOneDraws()
+    {
+        var navigator = new Navigator { Width = 200 };
+        using var host = new Host(navigator);
+        navigator.FromDate(new DateTime(2026, 12, 14));
+        Bitmap Draw(Rectangle clip)
+        {
+            var bitmap = new Bitmap(navigator.Width, navigator.Height);
+            using Graphics g = Graphics.FromImage(bitmap);
+            g.Clear(Color.White);
+            g.SetClip(clip);
+            navigator.Repaint(g, clip);
+            return bitmap;
+        }
+        var part = new Rectangle(20, 0, 80, navigator.Height);
+        using Bitmap whole = Draw(navigator.ClientRectangle), partial = Draw(part);
+        for (int x = part.Left; x < part.Right; x++)
+            for (int y = 0; y < part.Height; y++)
+                Assert.Equal(whole.GetPixel(x, y), partial.GetPixel(x, y));
     }
 
     [Fact]
@@ -176,8 +200,9 @@ public class TimeFieldTests
         field.ValueChanged += (s, e) => changes++;
         field.Value = new ScheduleTime(2, 0, 0);
         field.Selection = TimePart.Hours;
+        Assert.Equal(1, changes);
         field.UpButton();
-        Assert.Equal((3, 1), (field.Value.Hours, changes));
+        Assert.Equal((3, 2), (field.Value.Hours, changes));
         field.Type('0', '2', '5');
         Assert.Equal(5, field.Value.Hours);
         field.ShowSeconds = true;
@@ -261,6 +286,12 @@ public class ExtNullDatePickerTests
         picker.Value = null;
         picker.Value = null;
         Assert.Equal(3, changes);
+        // A date past MaxDate is refused and the picker goes on taking the user's dates.
+        picker.MaxDate = new DateTime(2030, 12, 31);
+        Assert.ThrowsAny<ArgumentException>(() => picker.Value = new DateTime(2031, 1, 1));
+        Assert.False(picker.HasValue);
+        ((DateTimePicker)picker).Value = new DateTime(2027, 1, 5);
+        Assert.Equal(new DateTime(2027, 1, 5), picker.Value);
         picker.EmptyValue = "не задана дата выплаты";
         Assert.Equal("не задана дата в", picker.EmptyValue);
     }
