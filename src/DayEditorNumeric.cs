@@ -18,7 +18,7 @@ namespace MiriDor.Calendar
             {
                 return base.GetEditStyle(context);
             }
-            return UITypeEditorEditStyle.Modal;
+            return UITypeEditorEditStyle.DropDown;
         }
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
@@ -30,8 +30,8 @@ namespace MiriDor.Calendar
             {
                 day = new DateDay();
             }
-            // The day count uses the current year, so February lists 29 days only in a leap year.
-            int dayInMonth = DateTime.DaysInMonth(DateAndTime.Now.Year, (int)day.Month);
+            // A day has no year, so the count uses a leap year and February lists 29 days.
+            int dayInMonth = DateTime.DaysInMonth(2000, (int)day.Month);
             control = new ListBox
             {
                 Location = new Point(0, 0)

@@ -54,7 +54,7 @@ namespace MiriDor.Calendar
         {
             if (disposing)
             {
-                FEditor.Dispose();
+                FEditor?.Dispose();
             }
         }
         public void Dispose()

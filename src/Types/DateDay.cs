@@ -57,24 +57,23 @@ namespace MiriDor.Calendar.Types {
 
 		#region КОНСТРУКТОРЫ
 		public DateDay() {
-			// Default is today's day and month, read from two separate Now calls.
-			_Day = (int)DateTime.Now.Day;
-			_Month = (Months)DateTime.Now.Month;
+			// Default is today's day and month, read from one Now.
+			DateTime now = DateTime.Now;
+			_Day = now.Day;
+			_Month = (Months)now.Month;
 			_Name = string.Empty;
 		}
 		public DateDay(int day, int month) : this(day, month, "") { }
 		public DateDay(int day, int month, string desc) {
 			int? maxDay;
             if (month >= 1 && month <= 12) {
-				// Day limits use the current year, so 29 February is accepted only during leap
-				// years.
-				maxDay = DateTime.DaysInMonth(DateAndTime.Now.Year, month);
+				// A day has no year: the limits are those of a leap year, so 29 February is a day.
+				maxDay = DateTime.DaysInMonth(2000, month);
 			}
             else {
 				throw new ArgumentException("Номер месяца должен быть в диапазоне от 1 до 12");
 			}
-			// Day 0 passes this check even though the message names 1 as the lower bound.
-			if(day < 0 || day > maxDay) {
+			if(day < 1 || day > maxDay) {
 				throw new ArgumentException(string.Format("День должен быть в диапазоне от 1 до {0}", (object)maxDay));
 			}
             _Month = (Months)month;
@@ -158,8 +157,8 @@ namespace MiriDor.Calendar.Types {
 				return false;
 			}
 
-            int daysInMonth = DateTime.DaysInMonth(DateTime.Now.Year, num2);
-			if(num < 0 || num > daysInMonth) {
+            int daysInMonth = DateTime.DaysInMonth(2000, num2);
+			if(num < 1 || num > daysInMonth) {
 				return false;
 			}
 			dateDay = new DateDay(num, num2, text);
@@ -185,12 +184,12 @@ namespace MiriDor.Calendar.Types {
             if (!int.TryParse(d_m[0], out int day)) {
                 throw new ArgumentException("День должен быть в числовом формате");
             }
-            if(month < 0 || month > 12) {
+            if(month < 1 || month > 12) {
 				throw new ArgumentException("Номер месяца должен быть в диапазоне от 1 до 12");
 			}
 
-			int daysInMonth = DateTime.DaysInMonth(DateTime.Now.Year, month);
-			if(day >= 0 && day <= daysInMonth) {
+			int daysInMonth = DateTime.DaysInMonth(2000, month);
+			if(day >= 1 && day <= daysInMonth) {
                 return new DateDay(day, month);
 			}
             throw new ArgumentException(string.Format("День должен быть в диапазоне от 1 до {0}", (object)daysInMonth));
@@ -228,7 +227,7 @@ namespace MiriDor.Calendar.Types {
 				return false;
 			}			
 
-			int daysInMonth = DateTime.DaysInMonth(DateAndTime.Now.Year, NumMonth);
+			int daysInMonth = DateTime.DaysInMonth(2000, NumMonth);
 			return NumDay >= 1 && NumDay <= daysInMonth;
 		}
 

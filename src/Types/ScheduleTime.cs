@@ -59,7 +59,7 @@ namespace MiriDor.Calendar.Types
 			HoursRX = new Regex(HoursRegex, RegexOptions.Compiled),
 			                      MinSecRX = new Regex(MinSecRegex, RegexOptions.Compiled);
 
-		private const string TimeRegex = @"^([0|1|2]{1}\d):([0|1|2|3|4|5]{1}\d)($)|(:([0|1|2|3|4|5]{1}\d)$)";
+		private const string TimeRegex = @"^([01]?\d|2[0-3]):[0-5]\d(:[0-5]\d)?$";
 		private const string HoursRegex = @"^([0|1]{1}\d|2[0-3])$";
 		private const string MinSecRegex = @"^[0|1|2|3|4|5]{1}\d$";
 		
@@ -270,8 +270,8 @@ namespace MiriDor.Calendar.Types
 		/// <returns>если строка отвечает заданому формату - TRUE иначе FALSE.</returns>
 		public static bool IsTime(string s)
 		{
-			// The pattern allows hours 00 to 29 and needs two-digit parts, so IsTime and Parse can
-			// disagree on the same string.
+			// The pattern takes h:mm, hh:mm or hh:mm:ss with hours 0 to 23 and two-digit minutes and
+			// seconds, so Parse also reads strings such as "9:5" that IsTime refuses.
 			return TimeRX.IsMatch(s);
 		}
 
@@ -334,8 +334,9 @@ namespace MiriDor.Calendar.Types
 		{
 			TimeSpan delta = ToTimeSpan();
 			delta = delta.Add(timeSpan);
-			// The sum wraps around midnight because only the Hours, Minutes and Seconds components
-			// are kept: 23:00 plus 2 hours gives 01:00.
+			// The sum wraps around midnight either way: 23:00 plus 2 hours gives 01:00, 01:00
+			// minus 2 hours 23:00.
+			delta = new TimeSpan((delta.Ticks % TimeSpan.TicksPerDay + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
 			return new ScheduleTime(delta.Hours, delta.Minutes, delta.Seconds);
 		}
 
@@ -351,6 +352,7 @@ namespace MiriDor.Calendar.Types
 			TimeSpan delta = new TimeSpan(hour, minute, second);
 			TimeSpan time = this.ToTimeSpan();
 			time = time.Add(delta);
+			time = new TimeSpan((time.Ticks % TimeSpan.TicksPerDay + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
 			return new ScheduleTime(time.Hours, time.Minutes, time.Seconds);
 		}
 
@@ -561,7 +563,7 @@ namespace MiriDor.Calendar.Types
 		{
 			value = null;
 			double time = 0.0;
-            // A null string throws here instead of returning false.
+            if (s is null) return false;
             if (s.Contains(":"))
             {
                 string[] arr = s.Split(@":".ToCharArray());
@@ -571,7 +573,7 @@ namespace MiriDor.Calendar.Types
                 switch (arr.Length)
                 {
                     // Split always returns at least one element, so this case never occurs; four
-                    // or more parts leave hh, mm and ss at 0 and still succeed as 00:00:00.
+                    // or more parts fail.
                     case 0:
                         return false;
 
@@ -591,6 +593,9 @@ namespace MiriDor.Calendar.Types
                         if (!int.TryParse(arr[1], out mm))	return false;
                         if (!int.TryParse(arr[2], out ss))	return false;
                         break;
+
+                    default:
+                        return false;
                 }
 				
 				// The range checks run after parsing; any value outside 0–23 or 0–59 makes the

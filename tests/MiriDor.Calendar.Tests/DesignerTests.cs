@@ -129,6 +129,21 @@ public class DesignerTests
         var timeConverter = TypeDescriptor.GetConverter(typeof(ScheduleTime));
         Assert.Throws<NotSupportedException>(() => timeConverter.ConvertFromString("17:xx"));
         Assert.Throws<NotSupportedException>(() => timeConverter.ConvertFromString("25:00"));
+        Assert.Throws<NotSupportedException>(() => timeConverter.ConvertFromString("1700"));
+
+        // 29 February is a day of the list whatever the year.
+        var dayEditor = (DayEditorNumeric)TypeDescriptor.GetProperties(typeof(DateDay))["Day"].GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+        Assert.Equal(29, dayEditor.EditValue(new Context(new DateDay(29, 2)), new EditorService(c => { }), 29));
+    }
+
+    private sealed class Context(object instance) : ITypeDescriptorContext
+    {
+        public object Instance => instance;
+        public IContainer Container => null;
+        public PropertyDescriptor PropertyDescriptor => null;
+        public bool OnComponentChanging() => true;
+        public void OnComponentChanged() { }
+        public object GetService(Type serviceType) => null;
     }
 
     [Fact]

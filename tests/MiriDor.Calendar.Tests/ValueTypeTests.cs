@@ -29,6 +29,8 @@ public class ScheduleTimeTests
         Assert.Equal(new TimeSpan(10, 0, 0), (left + new ScheduleTime(1, 0, 0)).Time);
         Assert.Equal(new TimeSpan(9, 0, 0), left.Time);
         Assert.Equal(new TimeSpan(1, 0, 0), new ScheduleTime(23, 0, 0).AddTime(new TimeSpan(2, 0, 0)).Time);
+        Assert.Equal(new TimeSpan(23, 0, 0), new ScheduleTime(1, 0, 0).AddTime(new TimeSpan(-2, 0, 0)).Time);
+        Assert.Equal(new TimeSpan(23, 0, 0), new ScheduleTime(1, 0, 0).AddTime(-2, 0, 0).Time);
         Assert.Equal(0.33, new ScheduleTime(0, 20, 0).TotalHours);
         Assert.Equal(-1, ScheduleTimeComparer.Compare(new ScheduleTime(1, 0, 0), new ScheduleTime(2, 0, 0)));
     }
@@ -245,6 +247,12 @@ public class DateDayTests
         Assert.True(new DateDay(5, 1).CompareTo(new DateDay(3, 2)) < 0);
         Assert.Equal("14.12", DateDay.DateDayCode(new DateTime(2026, 12, 14)));
         Assert.Equal($"1 {TypesDateAndTime.Month(1)} Новый год", new DateDay("1.1.Новый год").ToString());
+        // A day has no year, so 29 February is a day.
+        Assert.Equal("29.2", new DateDay(29, 2).Code);
+        Assert.True(DateDay.TryParse("29.2", out _));
+        Assert.Equal(29, DateDay.Parse("29.2").Day);
+        var february = new DateDay(28, 2) { Day = 29 };
+        Assert.Equal(29, february.Day);
     }
 
     [Fact]
