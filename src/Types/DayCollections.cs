@@ -232,9 +232,12 @@ namespace MiriDor.Calendar.Types
 
 		public new bool Remove(DateDay item)
 		{
-			if (Contains(item))
+			// The day held by the set, which may be another instance than item, stops being watched.
+			if (TryGetValue(item, out DateDay held))
 			{
-				base.Remove(item);
+				base.Remove(held);
+				held.ValueChanged -= Change;
+				held.Validating -= Validating;
 
 				OnItemRemoved(new EventArgs());
 				OnCollectionChange(new EventArgs());

@@ -80,6 +80,7 @@ namespace MiriDor.Calendar.Types
 				}
 				nextDate = nextDate.AddDays(1);
 			}
+			IsInitialized = true;
 		}
 
 		[Description("Дата месяц, строка")]

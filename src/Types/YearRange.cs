@@ -55,6 +55,7 @@ namespace MiriDor.Calendar.Types
 				// returns.
 				nextDate = nextDate.AddDays(1);
 			} while (nextDate <= End);
+			IsInitialized = true;
 		}
         
         private PropertyChangedEventHandler onPropertyChanged;
