@@ -30,8 +30,8 @@ namespace MiriDor.Calendar
             {
                 day = new DateDay();
             }
-            // A day has no year, so the count uses a leap year and February lists 29 days.
-            int dayInMonth = DateTime.DaysInMonth(2000, (int)day.Month);
+            // The count uses DateDay's leap year, so February lists 29 days.
+            int dayInMonth = DateTime.DaysInMonth(DateDay.LeapYear, (int)day.Month);
             control = new ListBox
             {
                 Location = new Point(0, 0)

@@ -6,7 +6,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using System.Threading.Tasks;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Globalization;

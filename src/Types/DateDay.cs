@@ -25,6 +25,10 @@ namespace MiriDor.Calendar.Types {
         private int _Day;
 		private Months _Month;
 		private string _Name;
+		/// <summary>
+		/// A day has no year: its limits are those of this leap year, so 29 February is a day.
+		/// </summary>
+		internal const int LeapYear = 2000;
 		#endregion
 
 		#region СОБЫТИЯ
@@ -67,8 +71,7 @@ namespace MiriDor.Calendar.Types {
 		public DateDay(int day, int month, string desc) {
 			int? maxDay;
             if (month >= 1 && month <= 12) {
-				// A day has no year: the limits are those of a leap year, so 29 February is a day.
-				maxDay = DateTime.DaysInMonth(2000, month);
+				maxDay = DateTime.DaysInMonth(LeapYear, month);
 			}
             else {
 				throw new ArgumentException("Номер месяца должен быть в диапазоне от 1 до 12");
@@ -157,7 +160,7 @@ namespace MiriDor.Calendar.Types {
 				return false;
 			}
 
-            int daysInMonth = DateTime.DaysInMonth(2000, num2);
+            int daysInMonth = DateTime.DaysInMonth(LeapYear, num2);
 			if(num < 1 || num > daysInMonth) {
 				return false;
 			}
@@ -188,7 +191,7 @@ namespace MiriDor.Calendar.Types {
 				throw new ArgumentException("Номер месяца должен быть в диапазоне от 1 до 12");
 			}
 
-			int daysInMonth = DateTime.DaysInMonth(2000, month);
+			int daysInMonth = DateTime.DaysInMonth(LeapYear, month);
 			if(day >= 1 && day <= daysInMonth) {
                 return new DateDay(day, month);
 			}
@@ -227,7 +230,7 @@ namespace MiriDor.Calendar.Types {
 				return false;
 			}			
 
-			int daysInMonth = DateTime.DaysInMonth(2000, NumMonth);
+			int daysInMonth = DateTime.DaysInMonth(LeapYear, NumMonth);
 			return NumDay >= 1 && NumDay <= daysInMonth;
 		}
 

@@ -349,11 +349,7 @@ namespace MiriDor.Calendar.Types
 		/// <returns>Метод возвращает результат сложения поля и объекта ScheduleTime</returns>
 		public ScheduleTime AddTime(int hour, int minute, int second)
 		{
-			TimeSpan delta = new TimeSpan(hour, minute, second);
-			TimeSpan time = this.ToTimeSpan();
-			time = time.Add(delta);
-			time = new TimeSpan((time.Ticks % TimeSpan.TicksPerDay + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
-			return new ScheduleTime(time.Hours, time.Minutes, time.Seconds);
+			return AddTime(new TimeSpan(hour, minute, second));
 		}
 
 		/// <summary>
@@ -385,7 +381,7 @@ namespace MiriDor.Calendar.Types
 			}
 			// The whole number is added and the sum wraps at midnight either way: 22:00 plus 5 hours
 			// gives 03:00, 00:00 minus one minute 23:59.
-			Time = new TimeSpan(((Time.Ticks + step.Ticks) % TimeSpan.TicksPerDay + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay);
+			Time = AddTime(step).Time;
 			OnPropertyChanged(new PropertyChangedEventArgs(nameof(Time)));
 		}
 		
