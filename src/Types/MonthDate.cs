@@ -329,8 +329,12 @@ namespace MiriDor.Calendar.Types
 
 		public void Clear()
         {
-			year = 0;
-			month = 0;
+			if (year != 0 || month != 0)
+			{
+				year = 0;
+				month = 0;
+				OnPropertyChanged(new PropertyChangedEventArgs("MonthDate"));
+			}
 		}
 
 		/// <summary>

@@ -396,7 +396,13 @@ public class MonthDateTests
         Assert.Throws<NotSupportedException>(() => new MonthDate(2026, 1) { Month = 13 });
         Assert.Throws<NotSupportedException>(() => new MonthDate(2026, 1) { Year = 1700 });
         Assert.ThrowsAny<ArgumentException>(() => empty.Next());
-        Assert.True(new MonthDate(2026, 5) { Month = 0 }.IsEmpty());
+        var cleared = new MonthDate(2026, 5);
+        int changes = 0;
+        cleared.PropertyChanged += (s, e) => changes++;
+        cleared.Month = 0;
+        cleared.Year = 0;
+        Assert.True(cleared.IsEmpty());
+        Assert.Equal(1, changes);
     }
 }
 
