@@ -685,11 +685,8 @@ namespace MiriDor.Calendar.Controls
             {
                 long curTime = DateTime.Now.Ticks;
                 long diff = curTime - buttonPressedStartTime;
-                // DateTime ticks are 100 ns each, so 10,000,000 ticks make one second. For
-                // example, an acceleration step with Seconds = 2 gives a threshold of 20,000,000
-                // ticks.
-                long tmpVal = 10000000 * Accelerations[accelerationsCurrentIndex + 1].Seconds;//10000000 one second
-                if (diff > tmpVal)
+                long threshold = TimeSpan.TicksPerSecond * Accelerations[accelerationsCurrentIndex + 1].Seconds;
+                if (diff > threshold)
                 {
                     // The timer restarts and the next step is taken only once the held time passes
                     // that step's threshold, so each step is measured from the last restart.

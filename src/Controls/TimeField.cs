@@ -97,7 +97,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		{
 			// Reading Value first commits pending typed text, so a caller never sees a stale value
 			// while the user is editing.
-			if (base.UserEdit)
+			if (UserEdit)
 			{
 				ValidateEditText();
 			}
@@ -204,12 +204,12 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 
 	public TimeField()
 	{
-		base.SuspendLayout();
+		SuspendLayout();
 		// UpDownBase places the up-down buttons at index 0 and the edit box at index 1.
-		EditBox = (TextBox)base.Controls[1];
+		EditBox = (TextBox)Controls[1];
 		EditBox.MaxLength = 8;
 		Text = _value.ToString();
-		UpDownButtons = base.Controls[0];
+		UpDownButtons = Controls[0];
 		SetStyle(ControlStyles.Opaque, value: true);
 		SetStyle(ControlStyles.ResizeRedraw, value: true);
 		SetStyle(ControlStyles.FixedHeight, value: true);
@@ -217,7 +217,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		SetStyle(ControlStyles.StandardClick, value: false);
 		SetStyle(ControlStyles.UseTextForAccessibility, value: false);
 		_value.PropertyChanged += PropertyChanged;
-		base.ResumeLayout(performLayout: true);
+		ResumeLayout(performLayout: true);
 		PerformLayout();
 	}
 
@@ -260,7 +260,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 	{
 		if (!initializing)
 		{
-			if (base.UserEdit)
+			if (UserEdit)
 			{
 				ParseEditText();
 			}
@@ -271,7 +271,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 				if (ScheduleTime.IsTime(base.Text))
 				{
 					currentValueChanged = false;
-					base.ChangingText = true;
+					ChangingText = true;
 					// The limit is 5 for "hh:mm" or 8 for "hh:mm:ss", matching the selection
 					// offsets 0, 3 and 6.
 					EditBox.MaxLength = ((!_ShowSeconds) ? 5 : 8);
@@ -293,7 +293,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 
 	protected override void OnKeyUp(KeyEventArgs e)
 	{
-		if (base.InterceptArrowKeys && (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down))
+		if (InterceptArrowKeys && (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down))
 		{
 			StopAcceleration();
 		}
@@ -302,7 +302,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
-		if (base.InterceptArrowKeys && (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down))
+		if (InterceptArrowKeys && (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down))
 		{
 			StartAcceleration();
 		}
@@ -319,7 +319,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		string text = e.KeyChar.ToString();
 		if (char.IsDigit(e.KeyChar))
 		{
-			int num = int.Parse(text);
+			int digit = int.Parse(text);
 			if (_TimePart.HasValue)
 			{
 				switch (_TimePart.GetValueOrDefault())
@@ -331,29 +331,29 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 				case TimePart.Hours:
 				{
 					string hours = _value.Hours.ToString();
-					string appended = hours + num.ToString();
-					string shifted = hours.Substring(hours.Length - 1, 1) + num.ToString();
+					string appended = hours + digit.ToString();
+					string shifted = hours.Substring(hours.Length - 1, 1) + digit.ToString();
 					// A typed digit is appended when the two-digit result still matches the
 					// pattern, otherwise it pairs with the last current digit, otherwise it stands
 					// alone. For example, hours 1 then 5 give 15; hours 3 then 5 give 5, because
 					// 35 and 35 both fail.
-					_value.Hours = (ScheduleTime.HoursRX.IsMatch(appended) ? int.Parse(appended) : (ScheduleTime.HoursRX.IsMatch(shifted) ? int.Parse(shifted) : num));
+					_value.Hours = (ScheduleTime.HoursRX.IsMatch(appended) ? int.Parse(appended) : (ScheduleTime.HoursRX.IsMatch(shifted) ? int.Parse(shifted) : digit));
 					break;
 				}
 				case TimePart.Minutes:
 				{
 					string minutes = _value.Minutes.ToString();
-					string appended = minutes + num.ToString();
-					string shifted = minutes.Substring(minutes.Length - 1, 1) + num.ToString();
-					_value.Minutes = (ScheduleTime.MinSecRX.IsMatch(appended) ? int.Parse(appended) : (ScheduleTime.MinSecRX.IsMatch(shifted) ? int.Parse(shifted) : num));
+					string appended = minutes + digit.ToString();
+					string shifted = minutes.Substring(minutes.Length - 1, 1) + digit.ToString();
+					_value.Minutes = (ScheduleTime.MinSecRX.IsMatch(appended) ? int.Parse(appended) : (ScheduleTime.MinSecRX.IsMatch(shifted) ? int.Parse(shifted) : digit));
 					break;
 				}
 				case TimePart.Seconds:
 				{
 					string seconds = _value.Seconds.ToString();
-					string appended = seconds + num.ToString();
-					string shifted = seconds.Substring(seconds.Length - 1, 1) + num.ToString();
-					_value.Seconds = (ScheduleTime.MinSecRX.IsMatch(appended) ? int.Parse(appended) : (ScheduleTime.MinSecRX.IsMatch(shifted) ? int.Parse(shifted) : num));
+					string appended = seconds + digit.ToString();
+					string shifted = seconds.Substring(seconds.Length - 1, 1) + digit.ToString();
+					_value.Seconds = (ScheduleTime.MinSecRX.IsMatch(appended) ? int.Parse(appended) : (ScheduleTime.MinSecRX.IsMatch(shifted) ? int.Parse(shifted) : digit));
 					break;
 				}
 				}
@@ -374,7 +374,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		{
 		case Keys.Back:
 		case Keys.Delete:
-			Finagle();
+			ResetSelectedPart();
 			e.Handled = true;
 			break;
 		case Keys.Escape:
@@ -437,7 +437,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 	protected override void OnLostFocus(EventArgs e)
 	{
 		base.OnLostFocus(e);
-		if (base.UserEdit)
+		if (UserEdit)
 		{
 			UpdateEditText();
 		}
@@ -456,7 +456,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		{
 			// The edit flag is cleared even when parsing throws, so a bad string is not re-parsed
 			// on every read of Value.
-			base.UserEdit = false;
+			UserEdit = false;
 		}
 	}
 
@@ -477,11 +477,9 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		if (Spinning && accelerationsCurrentIndex < Accelerations.Count - 1)
 		{
 			long ticks = DateTime.Now.Ticks;
-			long num = ticks - buttonPressedStartTime;
-			// DateTime ticks are 100 ns, so 10,000,000 ticks equal one second; an entry of 2
-			// seconds needs more than 20,000,000 ticks since the last step.
-			long num2 = 10000000L * Accelerations[accelerationsCurrentIndex + 1].Seconds;
-			if (num > num2)
+			long elapsed = ticks - buttonPressedStartTime;
+			long threshold = TimeSpan.TicksPerSecond * Accelerations[accelerationsCurrentIndex + 1].Seconds;
+			if (elapsed > threshold)
 			{
 				buttonPressedStartTime = ticks;
 				accelerationsCurrentIndex++;
@@ -577,7 +575,7 @@ public class TimeField : UpDownBase, IComponent, IDisposable, ISupportInitialize
 		OnValueChanged(new EventArgs());
 	}
 
-	private void Finagle()
+	private void ResetSelectedPart()
 	{
 		if (TimeParts.HasValue)
 		{
