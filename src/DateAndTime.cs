@@ -199,17 +199,17 @@ namespace MiriDor.Calendar
         /// </summary>
         public static string Month(int monthNumber, bool abbreviate)
         {
-            DateTimeFormatInfo dtfLocal_owner_var = Thread.CurrentThread.CurrentCulture.DateTimeFormat;
+            DateTimeFormatInfo formatInfo = Thread.CurrentThread.CurrentCulture.DateTimeFormat;
             if (monthNumber < 1 || monthNumber > 12)
             {
                 throw new ArgumentException("Wrong number month");
             }
             if (abbreviate == false)
             {
-                return dtfLocal_owner_var.GetMonthName(monthNumber);
+                return formatInfo.GetMonthName(monthNumber);
 
             }
-            return dtfLocal_owner_var.GetAbbreviatedMonthName(monthNumber);
+            return formatInfo.GetAbbreviatedMonthName(monthNumber);
         }
     }
 }

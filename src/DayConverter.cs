@@ -20,9 +20,9 @@ namespace MiriDor.Calendar
         /// </summary>
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            if (value is string && DateDay.TryParse((string)value, out DateDay cache))
+            if (value is string text && DateDay.TryParse(text, out DateDay day))
             {
-                return cache;
+                return day;
             }
             return base.ConvertFrom(context, culture, value);
         }
@@ -42,10 +42,10 @@ namespace MiriDor.Calendar
         }
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            if (destinationType == typeof(string) && value is DateDay text)
+            if (destinationType == typeof(string) && value is DateDay dateDay)
             {
                 // The "day.month.description" form that ConvertFrom reads back.
-                return $"{text.Code}.{text.Description}";
+                return $"{dateDay.Code}.{dateDay.Description}";
             }
             if (destinationType == typeof(InstanceDescriptor))
             {

@@ -17,39 +17,39 @@ namespace MiriDor.Calendar
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             // An empty string converts to null instead of a ScheduleTime.
-            if (value is string)
+            if (value is string text)
             {
-                if (string.IsNullOrEmpty((string)value))
+                if (string.IsNullOrEmpty(text))
                 {
                     return null;
                 }
                 // Accepts hh:mm or hh:mm:ss, and a third part turns ShowSeconds on.
-                string[] items = ((string)value).Split(char.Parse(":"));
+                string[] items = text.Split(char.Parse(":"));
                 if (items.Length < 2 || items.Length > 3)
                 {
-                    throw new NotSupportedException($"ошибка здесь 3 {(string)value}");
+                    throw new NotSupportedException($"ошибка здесь 3 {text}");
                 }
-                var sall = 0;
+                var seconds = 0;
                 // A part that is not a number or out of range is refused.
                 if (!int.TryParse(items[0], out int hours) || hours < 0 || hours > 23)
                 {
-                    throw new NotSupportedException($"ошибка здесь 4 {(string)value}");
+                    throw new NotSupportedException($"ошибка здесь 4 {text}");
                 }
                 if (!int.TryParse(items[1], out int minutes) || minutes < 0 || minutes > 59)
                 {
-                    throw new NotSupportedException($"ошибка здесь 5 {(string)value}");
+                    throw new NotSupportedException($"ошибка здесь 5 {text}");
                 }
-                bool t = false;
+                bool showSeconds = false;
                 if (items.Length > 2)
                 {
-                    t = true;
+                    showSeconds = true;
 
-                    if (!int.TryParse(items[2], out sall) || sall < 0 || sall > 59)
+                    if (!int.TryParse(items[2], out seconds) || seconds < 0 || seconds > 59)
                     {
-                        throw new NotSupportedException($"ошибка здесь 6 {(string)value}");
+                        throw new NotSupportedException($"ошибка здесь 6 {text}");
                     }
                 }
-                return new ScheduleTime() { Hours = hours, Minutes = minutes ,Seconds = sall,ShowSeconds = t};
+                return new ScheduleTime() { Hours = hours, Minutes = minutes ,Seconds = seconds,ShowSeconds = showSeconds};
             }
             return base.ConvertFrom(context, culture, value);
         }
@@ -63,9 +63,9 @@ namespace MiriDor.Calendar
                     // as NotSupportedException.
                     return value != default ? value.ToString() : default;
                 }
-                catch (Exception ee)
+                catch (Exception ex)
                 {
-                    throw new NotSupportedException($"Преобразование //{value}// невозможно\n{ee.Message}");
+                    throw new NotSupportedException($"Преобразование //{value}// невозможно\n{ex.Message}");
                 }
             }
             else

@@ -322,9 +322,9 @@ namespace MiriDor.Calendar.Controls
                     DialogResult = DialogResult.OK;
                     Close();
                 }
-                catch (Exception ecx)
+                catch (Exception ex)
                 {
-                    MessageBox.Show(ecx.Message);
+                    MessageBox.Show(ex.Message);
                 }
             }
 

@@ -65,7 +65,7 @@ namespace MiriDor.Calendar.Controls
             int y = 1;
             // Rows 0 to 5 and columns 1 to 7 at 32 px each give 224 x 192 px inside a 227 x 192
             // panel.
-            for (int row = 0, loopTo = 5; row <= loopTo; row++)
+            for (int row = 0; row <= 5; row++)
             {
                 x = 1;
                 for (int column = 1; column <= 7; column++)

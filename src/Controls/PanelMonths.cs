@@ -18,10 +18,10 @@ namespace MiriDor.Calendar.Controls
             int y = 1;
             int m = 1;
             int x;
-            for (int row = 0, loopTo = 3; row <= loopTo; row++)
+            for (int row = 0; row <= 3; row++)
             {
                 x = 1;
-                for (int column = 0, loopTo1 = 2; column <= loopTo1; column++)
+                for (int column = 0; column <= 2; column++)
                 {
                     var button = new Button()
                     {

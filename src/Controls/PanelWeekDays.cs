@@ -16,18 +16,18 @@ public class PanelWeekDays : Panel
 		public ButtonWeekDay(WorkCalendar Owner, int WeekDay, int X)
 		{
 			this.Owner = Owner;
-			base.Location = new Point(X, 0);
-			base.Margin = new Padding(0);
-			base.Name = $"ButtonWeekDay{WeekDay}";
-			base.Tag = WeekDay;
-			base.Size = new Size(32, 32);
+			Location = new Point(X, 0);
+			Margin = new Padding(0);
+			Name = $"ButtonWeekDay{WeekDay}";
+			Tag = WeekDay;
+			Size = new Size(32, 32);
 			Text = DateAndTime.WeekdayName(WeekDay, true);
-			base.TabStop = false;
-			base.UseVisualStyleBackColor = false;
-			base.SendToBack();
+			TabStop = false;
+			UseVisualStyleBackColor = false;
+			SendToBack();
 			if (WeekDay > 5)
 			{
-				base.ForeColor = Color.Red;
+				ForeColor = Color.Red;
 			}
 		}
 
@@ -35,13 +35,13 @@ public class PanelWeekDays : Panel
 		{
 			if (Control.ModifierKeys == Keys.Control)
 			{
-				Owner.SelectDayOfWeek((int)base.Tag);
+				Owner.SelectDayOfWeek((int)Tag);
 			}
 			else
 			{
 				Owner.selectedDays.Clear();
 			}
-			Owner.SelectDayOfWeek((int)base.Tag);
+			Owner.SelectDayOfWeek((int)Tag);
 			Owner.SetSelectedLabourTime();
 			Owner.Refresh();
 			base.OnClick(e);
@@ -53,7 +53,7 @@ public class PanelWeekDays : Panel
 			{
 				if (mevent.Button == MouseButtons.Right && Owner.selectedDays.Count > 0)
 				{
-					Owner.ShowPanelCustom(PointToScreen(Point.Empty), base.Tag as int?);
+					Owner.ShowPanelCustom(PointToScreen(Point.Empty), Tag as int?);
 				}
 				else
 				{
@@ -65,18 +65,18 @@ public class PanelWeekDays : Panel
 
 	public PanelWeekDays(WorkCalendar owner)
 	{
-		base.Enabled = false;
-		int num = 1;
+		Enabled = false;
+		int x = 1;
 		for (int i = 1; i <= 7; i++)
 		{
-			ButtonWeekDay value = new ButtonWeekDay(owner, i, num);
-			num += 32;
-			base.Controls.Add(value);
-			base.Margin = new Padding(0);
-			base.Location = new Point(0, 28);
-			base.Size = new Size(227, 34);
+			ButtonWeekDay button = new ButtonWeekDay(owner, i, x);
+			x += 32;
+			Controls.Add(button);
+			Margin = new Padding(0);
+			Location = new Point(0, 28);
+			Size = new Size(227, 34);
 			BringToFront();
-			base.Visible = true;
+			Visible = true;
 		}
 	}
 }

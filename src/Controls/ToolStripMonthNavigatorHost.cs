@@ -14,10 +14,9 @@ public class ToolStripMonthNavigatorHost : ToolStripControlHost
 		: base(new PickerYearMonth())
 	{
 		Dock = DockStyle.Fill;
-		base.Padding = Padding.Empty;
-		base.Margin = Padding.Empty;
-		base.AutoSize = true;
-		base.Dock = DockStyle.Fill;
+		Padding = Padding.Empty;
+		Margin = Padding.Empty;
+		AutoSize = true;
 	}
 
 	protected override void OnSubscribeControlEvents(Control c)

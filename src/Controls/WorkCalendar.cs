@@ -411,7 +411,7 @@ namespace MiriDor.Calendar.Controls
             // A locked button belongs to the neighbouring month shown in the grid. Clicking it
             // moves the calendar to that month first and then selects the day there. If the move
             // is cancelled, nothing is selected.
-            if (button.Locked == true)
+            if (button.Locked)
             {
                 DateTime date = button.Date;
                 if (SetPeriod(date.Year, date.Month))
@@ -917,7 +917,7 @@ namespace MiriDor.Calendar.Controls
             yearCalendar.PrimaryKey = dataColumn4;
             int DaysInYear = DateAndTime.GetDayYear(year);
             DateTime tmpDate = new DateTime(year, 1, 1);
-            for (int i = 1, loopTo = DaysInYear; i <= loopTo; i++)
+            for (int i = 1; i <= DaysInYear; i++)
             {
                 DataRow dr = yearCalendar.NewRow();
                 dr["DateLine"] = tmpDate.ToShortDateString();
@@ -1005,12 +1005,12 @@ namespace MiriDor.Calendar.Controls
             if(yearCalendar == null)return;
             int year = TargetYear();
             int month = TargetMonth();
-            WorkPeriodStat tx = GetTotalWorkTimeInMonth(year, month);
-            if (tx == null) return;
+            WorkPeriodStat statistic = GetTotalWorkTimeInMonth(year, month);
+            if (statistic == null) return;
 
             // Assigning Statistic raises StatisticChanged, which updates the plan/actual labels
             // and fires ScheduleChanged. That is why it is done on the UI thread.
-            Invoke(new MethodInvoker(() => this.WorkPeriod.Statistic = tx ));
+            Invoke(new MethodInvoker(() => this.WorkPeriod.Statistic = statistic ));
         }
         /// <summary>
         /// рассчитывает общее рабочее время в месяце, занятого в выделенной области.
@@ -1040,7 +1040,7 @@ namespace MiriDor.Calendar.Controls
             bool WorkPeriodSet = true;
             WorkPeriodStat wp = new WorkPeriodStat(WorkPeriod);
 
-            for (int i = 1, loopTo = count; i <= loopTo; i++, tmpDate = tmpDate.AddDays(1.0d))
+            for (int i = 1; i <= count; i++, tmpDate = tmpDate.AddDays(1.0d))
             {
                 DataRow row = yearCalendar.Rows.Find(tmpDate.ToShortDateString());
                 if (row == null) continue;

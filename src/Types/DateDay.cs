@@ -69,7 +69,7 @@ namespace MiriDor.Calendar.Types {
 		}
 		public DateDay(int day, int month) : this(day, month, "") { }
 		public DateDay(int day, int month, string desc) {
-			int? maxDay;
+			int maxDay;
             if (month >= 1 && month <= 12) {
 				maxDay = DateTime.DaysInMonth(LeapYear, month);
 			}
@@ -77,7 +77,7 @@ namespace MiriDor.Calendar.Types {
 				throw new ArgumentException("Номер месяца должен быть в диапазоне от 1 до 12");
 			}
 			if(day < 1 || day > maxDay) {
-				throw new ArgumentException(string.Format("День должен быть в диапазоне от 1 до {0}", (object)maxDay));
+				throw new ArgumentException(string.Format("День должен быть в диапазоне от 1 до {0}", maxDay));
 			}
             _Month = (Months)month;
 			_Day = day;
@@ -147,24 +147,24 @@ namespace MiriDor.Calendar.Types {
 				return false;
 			}
             string text = string.Empty;
-			if(!int.TryParse(strs[0], out int num)) {
+			if(!int.TryParse(strs[0], out int day)) {
 				return false;
 			}
-			if(!int.TryParse(strs[1], out int num2)) {
+			if(!int.TryParse(strs[1], out int month)) {
 				return false;
 			}
 			if(strs.Length > 2) {
-				text = strs[2].ToString();
+				text = strs[2];
 			}
-			if(num2 < 1 || num2 > 12) {
+			if(month < 1 || month > 12) {
 				return false;
 			}
 
-            int daysInMonth = DateTime.DaysInMonth(LeapYear, num2);
-			if(num < 1 || num > daysInMonth) {
+            int daysInMonth = DateTime.DaysInMonth(LeapYear, month);
+			if(day < 1 || day > daysInMonth) {
 				return false;
 			}
-			dateDay = new DateDay(num, num2, text);
+			dateDay = new DateDay(day, month, text);
 			return true;
 		}
 		/// <summary>
@@ -195,7 +195,7 @@ namespace MiriDor.Calendar.Types {
 			if(day >= 1 && day <= daysInMonth) {
                 return new DateDay(day, month);
 			}
-            throw new ArgumentException(string.Format("День должен быть в диапазоне от 1 до {0}", (object)daysInMonth));
+            throw new ArgumentException(string.Format("День должен быть в диапазоне от 1 до {0}", daysInMonth));
 		}
 		public override string ToString() {
 
@@ -333,7 +333,7 @@ namespace MiriDor.Calendar.Types {
 			set {
 				// Change is detected before validation so ValueChanged fires only when the value
 				// actually differs.
-				bool bValidated = _Day != value;
+				bool changed = _Day != value;
 				if(Correct(value, (int)Month)) {
 					DayCancelEventArgs e = new DayCancelEventArgs(value, (int)Month);
 					OnValidating(e);
@@ -341,7 +341,7 @@ namespace MiriDor.Calendar.Types {
 						return;
 					}
 					_Day = value;
-					if (bValidated) {
+					if (changed) {
 						OnValueChanged(new EventArgs());
 					}
 				}

@@ -95,7 +95,7 @@ namespace MiriDor.Calendar.Types
 		{
 			if (year != 0 && month != 0)
 			{
-				return string.Concat("#", month.ToString(), "/", "1", "/", year.ToString(), "#");
+				return $"#{month}/1/{year}#";
 			}
 
 			return string.Empty;
@@ -106,7 +106,7 @@ namespace MiriDor.Calendar.Types
 			if (year != 0 && month != 0)
 			{
 				// E.g. February 2024 gives "#2/29/2024#".
-				return string.Concat("#", month.ToString(), "/", DateTime.DaysInMonth(year, month).ToString(), "/", year.ToString(), "#");
+				return $"#{month}/{DateTime.DaysInMonth(year, month)}/{year}#";
 			}
 
 			return string.Empty;

@@ -53,7 +53,7 @@ public class ScheduleDay : IEnumerable<ScheduleTimeRange>
         return result;
     }
 
-    public decimal GetNoLaborTime => new decimal(24) - GetLaborTime;
+    public decimal GetNoLaborTime => 24m - GetLaborTime;
 
     public bool IsWorkDay => GetLaborTime > decimal.Zero;
 

@@ -89,5 +89,5 @@ public class ScheduleExceptionDays
     /// <summary>
     /// The result is 24 hours less the labour time of the exception day.
     /// </summary>
-    public decimal GetNoLaborTime(int Exceptionsday) { return new decimal(24) - GetLaborTime(Exceptionsday); }
+    public decimal GetNoLaborTime(int Exceptionsday) { return 24m - GetLaborTime(Exceptionsday); }
 }

@@ -120,7 +120,7 @@ namespace MiriDor.Calendar.Types
 		/// <summary>
 		/// Can become negative if the ranges add up to more than 24 hours.
 		/// </summary>
-		public decimal GetNoLaborTime(int weekday) => (decimal)24 - this.GetLaborTime(weekday);
+		public decimal GetNoLaborTime(int weekday) => 24m - this.GetLaborTime(weekday);
 
 		public int CountScheduleRange(int weekday) => this.schedule[weekday].CountScheduleRange;
 
