@@ -156,12 +156,7 @@ namespace MiriDor.Calendar.Types {
 			if(strs.Length > 2) {
 				text = strs[2];
 			}
-			if(month < 1 || month > 12) {
-				return false;
-			}
-
-            int daysInMonth = DateTime.DaysInMonth(LeapYear, month);
-			if(day < 1 || day > daysInMonth) {
+			if(!Correct(day, month)) {
 				return false;
 			}
 			dateDay = new DateDay(day, month, text);
